@@ -1,0 +1,6 @@
+namespace Melvador
+{
+    public class Resource : _Microsoft.Android.Resource.Designer.ResourceConstant {
+        public Resource() { }
+    }
+}

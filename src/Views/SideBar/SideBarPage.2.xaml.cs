@@ -1,0 +1,7 @@
+using Microsoft.Maui.Controls;
+
+namespace Melvador.Views.SideBar;
+
+public partial class SideBarPage : ContentView
+{
+}

@@ -1,0 +1,302 @@
+#pragma warning disable
+using global::System;
+using global::System.Collections.Generic;
+using global::Microsoft.Maui;
+using global::Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+using Microsoft.Maui.Controls.Shapes;
+using Microsoft.Maui.Graphics;
+using Melvador.Resources.Strings;
+
+namespace Melvador.Views.Statics {
+    public partial class StaticsDetailPage : global::Microsoft.Maui.Controls.ContentView {
+        /// <summary>
+        /// Builds the dashboard in code; bindings resolve against the BindingContext set elsewhere,
+        /// with amounts formatted N0, so without fractional digits.
+        /// </summary>
+        private void InitializeComponent() {
+            string Tr(string key) => ((IMarkupExtension<string>)new TrExtension { Key = key }).ProvideValue(new global::Microsoft.Maui.Controls.Xaml.Internals.XamlServiceProvider());
+
+            this.SetAppThemeColor(VisualElement.BackgroundColorProperty, Color.FromArgb("#F5F5F5"), Color.FromArgb("#121212"));
+
+            var scrollView = new ScrollView();
+            var mainLayout = new VerticalStackLayout {
+                Padding = new Thickness(20.0),
+                Spacing = 20.0
+            };
+
+            // Page title
+            var titleLayout = new HorizontalStackLayout {
+                Spacing = 10.0,
+                VerticalOptions = LayoutOptions.Center
+            };
+            titleLayout.Children.Add(new BoxView {
+                CornerRadius = new CornerRadius(2.0),
+                HeightRequest = 30.0,
+                WidthRequest = 5.0,
+                Color = new Color(0.31764707f, 0.16862746f, 0.83137256f, 1f)
+            });
+            titleLayout.Children.Add(new Label {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 24.0,
+                Text = Tr("PanelStatics"),
+                VerticalOptions = LayoutOptions.Center
+            });
+            mainLayout.Children.Add(titleLayout);
+
+            // Summary cards
+            var summaryLayout = new FlexLayout {
+                JustifyContent = global::Microsoft.Maui.Layouts.FlexJustify.SpaceBetween,
+                Wrap = global::Microsoft.Maui.Layouts.FlexWrap.Wrap
+            };
+
+            var totalRevenueValue = new Label {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 20.0,
+                HorizontalOptions = LayoutOptions.Center,
+                TextColor = new Color(0.050980393f, 0.2784314f, 0.6313726f, 1f)
+            };
+            totalRevenueValue.SetBinding(Label.TextProperty, new Binding("TotalRevenue", stringFormat: "{0:N0}"));
+            var totalRevenueLayout = new VerticalStackLayout {
+                HorizontalOptions = LayoutOptions.Center,
+                Spacing = 5.0,
+                VerticalOptions = LayoutOptions.Center
+            };
+            totalRevenueLayout.Children.Add(new Label {
+                FontSize = 14.0,
+                HorizontalOptions = LayoutOptions.Center,
+                Text = Tr("TotalRevenue"),
+                TextColor = new Color(0.09803922f, 0.4627451f, 0.8235294f, 1f)
+            });
+            totalRevenueLayout.Children.Add(totalRevenueValue);
+            summaryLayout.Children.Add(new Border {
+                Margin = new Thickness(5.0),
+                BackgroundColor = new Color(0.8901961f, 0.9490196f, 0.99215686f, 1f),
+                HeightRequest = 120.0,
+                Stroke = Brush.Transparent,
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
+                WidthRequest = 150.0,
+                Content = totalRevenueLayout
+            });
+
+            var monthlyRevenueValue = new Label {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 24.0,
+                HorizontalOptions = LayoutOptions.Center,
+                TextColor = new Color(0.105882354f, 0.36862746f, 0.1254902f, 1f)
+            };
+            monthlyRevenueValue.SetBinding(Label.TextProperty, new Binding("TotalMonth", stringFormat: "{0:N0}"));
+            var monthlyRevenueLayout = new VerticalStackLayout {
+                HorizontalOptions = LayoutOptions.Center,
+                Spacing = 5.0,
+                VerticalOptions = LayoutOptions.Center
+            };
+            monthlyRevenueLayout.Children.Add(new Label {
+                FontSize = 14.0,
+                HorizontalOptions = LayoutOptions.Center,
+                Text = Tr("MonthlyRevenue"),
+                TextColor = new Color(0.21960784f, 0.5568628f, 0.23529412f, 1f)
+            });
+            monthlyRevenueLayout.Children.Add(monthlyRevenueValue);
+            summaryLayout.Children.Add(new Border {
+                Margin = new Thickness(5.0),
+                BackgroundColor = new Color(0.94509804f, 0.972549f, 0.9137255f, 1f),
+                HeightRequest = 120.0,
+                Stroke = Brush.Transparent,
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
+                WidthRequest = 150.0,
+                Content = monthlyRevenueLayout
+            });
+
+            var weeklyRevenueValue = new Label {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 24.0,
+                HorizontalOptions = LayoutOptions.Center,
+                TextColor = new Color(0.9019608f, 0.31764707f, 0f, 1f)
+            };
+            weeklyRevenueValue.SetBinding(Label.TextProperty, new Binding("TotalWeek", stringFormat: "{0:N0}"));
+            var weeklyRevenueLayout = new VerticalStackLayout {
+                HorizontalOptions = LayoutOptions.Center,
+                Spacing = 5.0,
+                VerticalOptions = LayoutOptions.Center
+            };
+            weeklyRevenueLayout.Children.Add(new Label {
+                FontSize = 14.0,
+                HorizontalOptions = LayoutOptions.Center,
+                Text = Tr("WeeklyRevenue"),
+                TextColor = new Color(0.9607843f, 0.4862745f, 0f, 1f)
+            });
+            weeklyRevenueLayout.Children.Add(weeklyRevenueValue);
+            summaryLayout.Children.Add(new Border {
+                Margin = new Thickness(5.0),
+                BackgroundColor = new Color(1f, 0.9529412f, 0.8784314f, 1f),
+                HeightRequest = 120.0,
+                Stroke = Brush.Transparent,
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
+                WidthRequest = 150.0,
+                Content = weeklyRevenueLayout
+            });
+
+            var dueAmountValue = new Label {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 20.0,
+                HorizontalOptions = LayoutOptions.Center,
+                TextColor = new Color(0.7176471f, 0.10980392f, 0.10980392f, 1f)
+            };
+            dueAmountValue.SetBinding(Label.TextProperty, new Binding("TotalDueAmount", stringFormat: "{0:N0}"));
+            var dueAmountLayout = new VerticalStackLayout {
+                HorizontalOptions = LayoutOptions.Center,
+                Spacing = 5.0,
+                VerticalOptions = LayoutOptions.Center
+            };
+            dueAmountLayout.Children.Add(new Label {
+                FontSize = 14.0,
+                HorizontalOptions = LayoutOptions.Center,
+                Text = Tr("TotalDueAmount"),
+                TextColor = new Color(0.827451f, 0.18431373f, 0.18431373f, 1f)
+            });
+            dueAmountLayout.Children.Add(dueAmountValue);
+            summaryLayout.Children.Add(new Border {
+                Margin = new Thickness(5.0),
+                BackgroundColor = new Color(1f, 0.92156863f, 0.93333334f, 1f),
+                HeightRequest = 120.0,
+                Stroke = Brush.Transparent,
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
+                WidthRequest = 150.0,
+                Content = dueAmountLayout
+            });
+            mainLayout.Children.Add(summaryLayout);
+
+            // Top equipments and inventory distribution
+            var chartsGrid = new Grid {
+                ColumnDefinitions = new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star)),
+                ColumnSpacing = 20.0,
+                RowDefinitions = new RowDefinitionCollection(new RowDefinition(GridLength.Auto), new RowDefinition(GridLength.Auto))
+            };
+
+            var topEquipmentsCard = new Border {
+                Padding = new Thickness(15.0),
+                BackgroundColor = Colors.White,
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) }
+            };
+            Grid.SetRow(topEquipmentsCard, 0);
+            Grid.SetColumn(topEquipmentsCard, 0);
+            var topEquipmentsLayout = new VerticalStackLayout { Spacing = 10.0 };
+            topEquipmentsLayout.Children.Add(new Label {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 16.0,
+                Text = Tr("TopEquipments")
+            });
+            var topEquipmentsList = new CollectionView();
+            topEquipmentsList.SetBinding(ItemsView.ItemsSourceProperty, new Binding("TopEquipments"));
+            var topEquipmentsTemplate = new DataTemplate();
+            topEquipmentsTemplate.LoadTemplate = new hb {
+                root = this,
+                parentValues = new object[] { topEquipmentsTemplate, topEquipmentsList, topEquipmentsLayout, topEquipmentsCard, chartsGrid, mainLayout, scrollView, this }
+            }.LoadDataTemplate;
+            topEquipmentsList.ItemTemplate = topEquipmentsTemplate;
+            topEquipmentsLayout.Children.Add(topEquipmentsList);
+            topEquipmentsCard.Content = topEquipmentsLayout;
+            chartsGrid.Children.Add(topEquipmentsCard);
+
+            var distributionCard = new Border {
+                Padding = new Thickness(15.0),
+                BackgroundColor = Colors.White,
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) }
+            };
+            Grid.SetRow(distributionCard, 0);
+            Grid.SetColumn(distributionCard, 1);
+            var distributionLayout = new VerticalStackLayout { Spacing = 10.0 };
+            distributionLayout.Children.Add(new Label {
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 16.0,
+                Text = Tr("EquipmentDistribution")
+            });
+
+            var availableLayout = new HorizontalStackLayout { Spacing = 10.0 };
+            availableLayout.Children.Add(new Label { Text = Tr("Available") });
+            var availableValue = new Label {
+                FontAttributes = FontAttributes.Bold,
+                TextColor = Colors.Green
+            };
+            availableValue.SetBinding(Label.TextProperty, new Binding("AvailableInventory"));
+            availableLayout.Children.Add(availableValue);
+            distributionLayout.Children.Add(availableLayout);
+
+            var inventoryProgress = new ProgressBar { ProgressColor = Colors.Green };
+            inventoryProgress.SetBinding(ProgressBar.ProgressProperty, new Binding("InventoryRatio"));
+            distributionLayout.Children.Add(inventoryProgress);
+
+            var rentedLayout = new HorizontalStackLayout { Spacing = 10.0 };
+            rentedLayout.Children.Add(new Label { Text = Tr("Rented") });
+            var rentedValue = new Label {
+                FontAttributes = FontAttributes.Bold,
+                TextColor = Colors.Orange
+            };
+            rentedValue.SetBinding(Label.TextProperty, new Binding("RentedInventory"));
+            rentedLayout.Children.Add(rentedValue);
+            distributionLayout.Children.Add(rentedLayout);
+
+            distributionCard.Content = distributionLayout;
+            chartsGrid.Children.Add(distributionCard);
+            mainLayout.Children.Add(chartsGrid);
+
+            // Recent contracts
+            mainLayout.Children.Add(new Label {
+                Margin = new Thickness(0.0, 10.0, 0.0, 0.0),
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 18.0,
+                Text = Tr("RecentOperations")
+            });
+
+            var recentCard = new Border {
+                Padding = new Thickness(0.0),
+                BackgroundColor = Colors.White,
+                StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) }
+            };
+            var recentList = new CollectionView();
+            recentList.SetBinding(ItemsView.ItemsSourceProperty, new Binding("RecentContracts"));
+
+            var recentHeader = new Grid {
+                Padding = new Thickness(10.0),
+                BackgroundColor = new Color(0.9411765f, 0.9411765f, 0.9411765f, 1f),
+                ColumnDefinitions = new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star))
+            };
+            recentHeader.Children.Add(new Label {
+                FontAttributes = FontAttributes.Bold,
+                Text = Tr("Contract")
+            });
+            var customerHeader = new Label {
+                FontAttributes = FontAttributes.Bold,
+                Text = Tr("Customer")
+            };
+            Grid.SetColumn(customerHeader, 1);
+            recentHeader.Children.Add(customerHeader);
+            var dateHeader = new Label {
+                FontAttributes = FontAttributes.Bold,
+                Text = Tr("Date")
+            };
+            Grid.SetColumn(dateHeader, 2);
+            recentHeader.Children.Add(dateHeader);
+            var amountHeader = new Label {
+                FontAttributes = FontAttributes.Bold,
+                Text = Tr("Amount")
+            };
+            Grid.SetColumn(amountHeader, 3);
+            recentHeader.Children.Add(amountHeader);
+            recentList.Header = recentHeader;
+
+            var recentTemplate = new DataTemplate();
+            recentTemplate.LoadTemplate = new hc {
+                root = this,
+                parentValues = new object[] { recentTemplate, recentList, recentCard, mainLayout, scrollView, this }
+            }.LoadDataTemplate;
+            recentList.ItemTemplate = recentTemplate;
+            recentCard.Content = recentList;
+            mainLayout.Children.Add(recentCard);
+
+            scrollView.Content = mainLayout;
+            Content = scrollView;
+        }
+    }
+}
