@@ -27,6 +27,27 @@ namespace Melvador
         public string FullName {  get; set; }
 
     }
+    public class EquipmentList
+    {
+        public string ID { get; set; }
+        public string Branch_ID { get; set; }
+        public string Code { get; set; }
+        public string Name { get; set; }
+        public string Category { get; set; }
+        public string Size { get; set; }
+        public double PricePerHour { get; set; }
+        public double PricePerDay { get; set; }
+        public double PricePerWeek { get; set; }
+        public double PricePerMonth { get; set; }
+        public double Quantity { get; set; }
+        public string Status { get; set; }
+        public double RefundDefault { get; set; }
+        public byte[] ImageData { get; set; }
+        public bool IsActive { get; set; }
+        public string Notes { get; set; }
+        public string NameBranch { get; set; }
+    }
+
     public class ContractLineReturnList
     {
         public string ID { get; set; }

@@ -29,6 +29,15 @@ namespace Melvador.Models
 		public string Notes { get; set; }
 	}
 	/// <summary>
+	/// How a rented item came back; its name is stored as a return's TypeReturned.
+	/// </summary>
+	public enum EquipmentReturnType
+	{
+		Normal,
+		Damaged,
+		Lost
+	}
+	/// <summary>
 	/// Pairs a return-type value with its display text, for picker binding.
 	/// </summary>
 	public class EquipmentReturnTypeItem

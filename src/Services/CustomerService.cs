@@ -1,4 +1,5 @@
 using Melvador.Models;
+using Melvador.Repositories.Interfaces;
 
 namespace Melvador.Services;
 public class CustomerService

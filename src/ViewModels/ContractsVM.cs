@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Melvador.Constants;
 using Melvador.Models;
 using Melvador.Reports;
 using Melvador.Resources.Strings;

@@ -17,9 +17,9 @@ public partial class PreviewVM : ObservableObject
     /// </summary>
     public string PageRetur;
 
-    public PreviewVM(string html)
+    public PreviewVM(string reportHTML)
     {
-        HtmlSource = new HtmlWebViewSource { Html = html };
+        HtmlSource = new HtmlWebViewSource { Html = reportHTML };
     }
 
     [RelayCommand]

@@ -2,8 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Melvador.Models;
 using Melvador.Services;
-using Melvador.Views.Activites;
-using Melvador.Views.Addresses;
 using Melvador.Views.Contracts;
 using Melvador.Views.Customers;
 using Melvador.Views.Main;

@@ -24,7 +24,7 @@ public class TransactionRepository : BaseRepository<Transaction>, ITransactionRe
     }
     public Task<double> GetPaid(int day)
     {
-        var fromDate = (DateTime.Now.AddDays(-day)).Ticks;
+        var fromDate = DateTime.Now.AddDays(-day);
 
         return _database.ExecuteScalarAsync<double>(@"
         SELECT IFNULL(SUM(Amount), 0)

@@ -8,6 +8,8 @@ namespace Melvador.Views.Contracts
     {
         private sealed partial class ReturnLineTemplate
         {
+            internal ContractLineReturnPage root;
+
             /// <summary>
             /// Builds a fresh view tree on each call, so every row owns its own labels, button and
             /// divider.

@@ -4,7 +4,7 @@ using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Graphics;
 using Melvador.Resources.Strings;
-using Melvador.ViewModels.Contracts;
+using Melvador.ViewModels;
 
 namespace Melvador.Views.Contracts;
 
@@ -16,10 +16,11 @@ public partial class ContractLineReturnPage : ContentView
     /// </summary>
     private ContractLineReturnPage RootPageReturn;
 
-    public ContractLineReturnPage(ContractLineReturnViewModel vm)
+    public ContractLineReturnPage(ContractLineReturnVM vm)
     {
         InitializeComponent();
         BindingContext = vm;
+        Loaded += async (s, e) => await vm.LoadCommand.ExecuteAsync(null);
     }
 
     /// <summary>
@@ -28,7 +29,7 @@ public partial class ContractLineReturnPage : ContentView
     /// </summary>
     private void InitializeComponent()
     {
-        var nameScope = new NameScope();
+        INameScope nameScope = new NameScope();
         NameScope.SetNameScope(this, nameScope);
         nameScope.RegisterName("RootPageReturn", this);
         if (StyleId == null)
@@ -209,7 +210,7 @@ public partial class ContractLineReturnPage : ContentView
 
         var returnsList = new CollectionView
         {
-            ItemTemplate = new DataTemplate(LoadDataTemplate)
+            ItemTemplate = new DataTemplate(new ReturnLineTemplate { root = this }.LoadDataTemplate)
         };
         returnsList.SetBinding(ItemsView.ItemsSourceProperty, "ContractLineReturnList");
 

@@ -5,11 +5,11 @@ using Melvador.Views.Contracts;
 
 namespace Melvador.Views.Contracts;
 
-public partial class ContractsPage : ContentPage
+public partial class ContractsPage : ContentView
 {
     private readonly ContractsVM viewModel;
 
-    public ContractsPage()
+    public ContractsPage(ContractsVM viewModel)
 	{
 		InitializeComponent();
 
@@ -20,13 +20,9 @@ public partial class ContractsPage : ContentPage
 
         BindingContext = this;
         // The view model resolves its own services from the MAUI container, so the page only
-        // creates it and binds to it.
-        viewModel = new ContractsVM();
+        // binds to it and loads it when shown.
+        this.viewModel = viewModel;
         BindingContext = viewModel;
-    }
-
-    protected override async void OnAppearing()
-    {
-        base.OnAppearing();
+        Loaded += async (s, e) => await viewModel.LoadContractsCommand.ExecuteAsync(null);
     }
 }

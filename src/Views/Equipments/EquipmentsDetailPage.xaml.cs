@@ -1,5 +1,4 @@
 using Melvador.ViewModels;
-using Melvador.Views.Tasks;
 using Microsoft.Maui.Controls;
 
 namespace Melvador.Views.Equipments;

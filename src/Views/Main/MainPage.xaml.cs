@@ -1,4 +1,3 @@
-using Melvador.Services.DataBases;
 using Melvador.ViewModels;
 using Melvador.Views.Statics;
 using Microsoft.Extensions.DependencyInjection;

@@ -1,4 +1,3 @@
-using Melvador.ViewModels.Settings;
 using Microsoft.Maui.Controls;
 
 namespace Melvador.Views.Settings;

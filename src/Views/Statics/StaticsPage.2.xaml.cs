@@ -5,7 +5,7 @@ using Microsoft.Maui.Storage;
 using Microsoft.Maui.Media;
 using System.Timers;
 using Timer = System.Timers.Timer;
-using Melvador.Modeles;
+using Melvador.Models;
 using Melvador.Services;
 using Melvador.ViewModels;
 using Melvador.Resources.Strings;

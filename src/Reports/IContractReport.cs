@@ -1,0 +1,7 @@
+namespace Melvador.Reports
+{
+    public interface IContractReport
+    {
+        Task<string> GenerateHtml(ContractList contract);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvador.Reports
+{
+    public interface IInvoiceReport
+    {
+        Task<string> GenerateHtml(InvoiceList invoicelist);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvador.Reports
+{
+    public interface ITransactionReport
+    {
+        string GenerateHtml(TransactionList txn);
+    }
+}

@@ -1,0 +1,7 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace Melvador.ViewModels;
+
+public partial class StaticsDetailVM : ObservableObject
+{
+}

@@ -1,0 +1,12 @@
+namespace Melvador.Views.Statics
+{
+    public partial class StaticsPage : ContentView
+    {
+        private sealed partial class ActivityTemplate
+        {
+            internal StaticsPage root;
+
+            internal object LoadDataTemplate() => new Label();
+        }
+    }
+}
