@@ -1,8 +1,20 @@
 using CommunityToolkit.Mvvm.ComponentModel;
+using Melvador.Resources.Strings;
 
 namespace Melvador.ViewModels;
 
 public partial class SettingsVM : ObservableObject
 {
-    public Task CheckMailConfigurationAsync(Label settings) => Task.CompletedTask;
+    /// <summary>
+    /// Preferences key of the saved mail (SMTP) server.
+    /// </summary>
+    public const string MailServerKey = "MailServer";
+
+    public Task CheckMailConfigurationAsync(Label settings)
+    {
+        bool configured = !string.IsNullOrWhiteSpace(Preferences.Get(MailServerKey, ""));
+        settings.Text = configured ? AppResources.Get("MailConfigured") : AppResources.Get("MailNotConfigured");
+        settings.TextColor = (Color)Application.Current!.Resources[configured ? "Success" : "Warning"];
+        return Task.CompletedTask;
+    }
 }
