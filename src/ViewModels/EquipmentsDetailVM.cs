@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Melvador.Models;
 using Melvador.Resources.Strings;
 using Melvador.Services;
+using Melvador.State;
 using Melvador.Views.Equipments;
 using Melvador.Views.Main;
 
@@ -121,7 +122,7 @@ namespace Melvador.ViewModels
                 ID = string.IsNullOrWhiteSpace(Id)
                     ? Guid.NewGuid().ToString()
                     : Id,
-                Branch_ID = Branch_ID,
+                Branch_ID = Branch_ID ?? Application.Current.Handler.MauiContext.Services.GetRequiredService<AppState>().Branch_ID,
                 Code = Code,
                 Name = Name,
                 Category = Category,
