@@ -114,6 +114,7 @@ namespace Melvador.ViewModels
                     // Assigned after the two totals, so the stored due replaces the value their
                     // change handlers just computed.
                     TotalDue = fetchedInvoice.TotalDue;
+                    Note = fetchedInvoice.Notes;
 
 
                 }
@@ -154,7 +155,7 @@ namespace Melvador.ViewModels
                 TotalLines = TotalLines,
                 TotalPaid = TotalPaid,
                 TotalDue = TotalDue,
-
+                Notes = Note,
             };
 
             try
@@ -185,7 +186,7 @@ namespace Melvador.ViewModels
         {
             var Contract = await _contractService.GetByIdAsync(Contract_ID);
             Contract.Status = "Closed";
-            _contractService.UpdateAsync(Contract);
+            await _contractService.UpdateAsync(Contract);
 
         }
 
