@@ -38,7 +38,7 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-    public enum LaunchMode { Multiple, SingleTop, SingleTask, SingleInstance }
+    public enum LaunchMode { SingleTop = 1 }
 
     [Flags]
     public enum ConfigChanges
@@ -55,7 +55,7 @@ namespace Android.OS
 
 namespace Android.Runtime
 {
-    public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+    public enum JniHandleOwnership { DoNotTransfer = 0 }
 }
 
 namespace Android.Print
@@ -65,13 +65,8 @@ namespace Android.Print
     /// <summary>What a print job prints: here the HTML document that the web view holds.</summary>
     public class PrintDocumentAdapter
     {
-        internal PrintDocumentAdapter(string documentName, string html)
-        {
-            DocumentName = documentName;
-            Html = html;
-        }
+        internal PrintDocumentAdapter(string html) => Html = html;
 
-        internal string DocumentName { get; }
         internal string Html { get; }
     }
 
@@ -103,7 +98,7 @@ namespace Android.Webkit
         public void LoadUrl(string url) => Html = null;
 
         public Android.Print.PrintDocumentAdapter CreatePrintDocumentAdapter(string documentName)
-            => new Android.Print.PrintDocumentAdapter(documentName, Html);
+            => new Android.Print.PrintDocumentAdapter(Html);
     }
 }
 

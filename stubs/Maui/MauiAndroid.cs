@@ -17,8 +17,6 @@ namespace Microsoft.Maui
 
         public static MauiApplication Current { get; private set; }
 
-        public IServiceProvider Services { get; private set; }
-
         public IApplication Application { get; private set; }
 
         internal IMauiContext MauiContext { get; private set; }
@@ -30,8 +28,7 @@ namespace Microsoft.Maui
             AndroidHost.InstallDevice();
             var mauiApp = CreateMauiApp();
             MauiContext = new MauiContext(new HostServices(mauiApp.Services));
-            Services = MauiContext.Services;
-            Application = Services.GetRequiredService<IApplication>();
+            Application = MauiContext.Services.GetRequiredService<IApplication>();
             StandInHandlers.Attach((Element)Application, MauiContext);
         }
     }
