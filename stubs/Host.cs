@@ -48,7 +48,6 @@ namespace Melvador.Host
             SetInternal(typeof(Microsoft.Maui.Storage.Preferences), "SetDefault", new FilePreferences(Path.Combine(DataDirectory, "preferences.json")));
             SetInternal(typeof(Microsoft.Maui.Devices.DeviceInfo), "SetCurrent", new AndroidDevice());
             SetInternal(typeof(Microsoft.Maui.Storage.FileSystem), "SetCurrent", new DataFolderFileSystem());
-            SetInternal(typeof(Microsoft.Maui.Storage.FilePicker), "SetDefault", new UserFilePicker());
         }
 
         static void SetInternal(Type type, string method, object implementation)

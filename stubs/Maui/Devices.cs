@@ -1,7 +1,6 @@
 // Stand-ins for the Android device services that MAUI Essentials leaves unimplemented on plain
 // .NET: Preferences (kept in a file in the data folder), DeviceInfo (an Android device),
-// FileSystem (the data folder), FilePicker (the stand-in user picks a file) and the main-thread
-// dispatcher (work runs at once on the calling thread).
+// FileSystem (the data folder) and the main-thread dispatcher (work runs at once on the calling thread).
 using System.Text.Json;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
@@ -87,21 +86,6 @@ namespace Melvador.Host
 
         public Task<bool> AppPackageFileExistsAsync(string filename)
             => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
-    }
-
-    internal sealed class UserFilePicker : IFilePicker
-    {
-        public Task<FileResult> PickAsync(PickOptions options = null)
-        {
-            var path = StandInUser.Answer("File picker: " + options?.PickerTitle, null);
-            return Task.FromResult(string.IsNullOrEmpty(path) ? null : new FileResult(path));
-        }
-
-        public async Task<IEnumerable<FileResult>> PickMultipleAsync(PickOptions options = null)
-        {
-            var one = await PickAsync(options);
-            return one == null ? Array.Empty<FileResult>() : new[] { one };
-        }
     }
 
     internal sealed class InlineDispatcher : IDispatcher, IDispatcherProvider

@@ -2,7 +2,7 @@
 // FilePickerFileType's static file types and FileResult.OpenReadAsync throw
 // NotImplementedInReferenceAssemblyException. A type in source wins over the Essentials one
 // (CS0436): FilePickerFileType.Images gives Android's image types, and FilePicker.Default asks the
-// picker the host sets (the stand-in user) and returns a file that opens like Android's.
+// stand-in user and returns a file that opens like Android's.
 using Microsoft.Maui.Devices;
 
 namespace Microsoft.Maui.Storage
@@ -16,18 +16,17 @@ namespace Microsoft.Maui.Storage
 
     public static class FilePicker
     {
-        public static Melvador.Host.ReadableFilePicker Default { get; private set; }
-
-        internal static void SetDefault(IFilePicker picker) => Default = new(picker);
+        public static Melvador.Host.ReadableFilePicker Default { get; } = new();
     }
 }
 
 namespace Melvador.Host
 {
-    public sealed class ReadableFilePicker(IFilePicker picker)
+    public sealed class ReadableFilePicker
     {
-        public async Task<ReadableFile> PickAsync(PickOptions options = null)
-            => await picker.PickAsync(options) is { } file ? new ReadableFile(file.FullPath) : null;
+        public Task<ReadableFile> PickAsync(PickOptions options = null)
+            => Task.FromResult(StandInUser.Answer("File picker: " + options?.PickerTitle, null) is { Length: > 0 } path
+                ? new ReadableFile(path) : null);
     }
 
     public sealed class ReadableFile(string fullPath) : FileResult(fullPath)
