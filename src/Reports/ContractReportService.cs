@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 using Melvador.Models;
 using Melvador.Services;
@@ -24,10 +25,10 @@ namespace Melvador.Reports
             var contractlist = await Application.Current.Handler.MauiContext.Services.GetRequiredService<ContractLineService>().GetByContractIdAsync(contract.ID);            
             // Store details come from the device preferences. Each one defaults to an empty
             // string, so an unset value renders as an empty cell rather than failing.
-            var CompanyName = Preferences.Get("CompanyName", "");
-            var NumRegester = Preferences.Get("NumRegester", "");
-            var CompAddress = Preferences.Get("CompanyAddress", "");
-            var CompPhone = Preferences.Get("CompanyPhone", "");
+            var CompanyName = WebUtility.HtmlEncode(Preferences.Get("CompanyName", ""));
+            var NumRegester = WebUtility.HtmlEncode(Preferences.Get("NumRegester", ""));
+            var CompAddress = WebUtility.HtmlEncode(Preferences.Get("CompanyAddress", ""));
+            var CompPhone = WebUtility.HtmlEncode(Preferences.Get("CompanyPhone", ""));
 
             // Table rows are built separately and spliced into the page as a single string through
             // itemsHtml.
@@ -50,8 +51,8 @@ namespace Melvador.Reports
                     rows.Append($@"
                     <tr>
                       <td class='index'>{index}</td>
-                      <td class='desc'><span class='desc-en'>{s.EquipmentName}</span></td>
-                      <td class='num'>{s.Status}</td>         
+                      <td class='desc'><span class='desc-en'>{WebUtility.HtmlEncode(s.EquipmentName)}</span></td>
+                      <td class='num'>{WebUtility.HtmlEncode(s.Status)}</td>         
                       <td class='num' style='white-space: nowrap;'>{s.StartDate:yyyy-MM-dd}</td>
                       <td class='num' style='white-space: nowrap;'>{s.ExpectedReturnDate:yyyy-MM-dd}</td>
                       <td class='num'>{s.Quantity}</td>
@@ -407,7 +408,7 @@ namespace Melvador.Reports
                 </br>
                 <span>رقم العقد</span> 
                </div>
-            <span class='val'>{contract.ContractNo}</span>
+            <span class='val'>{WebUtility.HtmlEncode(contract.ContractNo)}</span>
           </div>
               <div class='info-row'>
               <div class='gt-lbl'>   
@@ -415,7 +416,7 @@ namespace Melvador.Reports
                 </br>
                 <span>العميل</span>   
               </div>
-            <span class='val-text'>{contract.FullName}</span>
+            <span class='val-text'>{WebUtility.HtmlEncode(contract.FullName)}</span>
           </div>
           <div class='info-row'>
              <div class='gt-lbl'>    
@@ -446,7 +447,7 @@ namespace Melvador.Reports
                 </br>
                 <span>ملاحظات</span>   
             </div>
-            <span class='val-text'>{contract.Notes}</span>
+            <span class='val-text'>{WebUtility.HtmlEncode(contract.Notes)}</span>
           </div>
         </div>
 

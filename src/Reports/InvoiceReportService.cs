@@ -1,3 +1,4 @@
+using System.Net;
 using System.Text;
 using Melvador.Services;
 using Melvador.ViewModels;
@@ -28,10 +29,10 @@ namespace Melvador.Reports
 
             // Store details come from Preferences with empty defaults, so an unset value leaves a
             // blank meta cell instead of failing.
-            string userName = Preferences.Get("CompanyName", "");
-            string numRegester = Preferences.Get("NumRegester", "");
-            string adderssStore = Preferences.Get("CompanyAddress", "");
-            string phoneStore = Preferences.Get("CompanyPhone", "");
+            string userName = WebUtility.HtmlEncode(Preferences.Get("CompanyName", ""));
+            string numRegester = WebUtility.HtmlEncode(Preferences.Get("NumRegester", ""));
+            string adderssStore = WebUtility.HtmlEncode(Preferences.Get("CompanyAddress", ""));
+            string phoneStore = WebUtility.HtmlEncode(Preferences.Get("CompanyPhone", ""));
 
             // Lines are fetched by the invoice's Contract_ID, so every line of that contract
             // appears on this invoice. A null result is handled below by leaving the table body
@@ -49,14 +50,14 @@ namespace Melvador.Reports
                     // The row number starts at 1 and counts only the rows actually written, e.g.
                     // three lines give 1, 2, 3.
                     idx++;
-                    // Values are placed into the markup as they are, with no HTML encoding, so
-                    // characters such as < or & in a name or note become part of the page markup.
+                    // The equipment name is HTML-encoded, so characters such as < or & in it show
+                    // as text instead of becoming page markup.
                     // Numbers use the current culture's default format, unlike the N2 totals
                     // below.
                     sb.Append($@"
                     <tr>
                         <td class='index'>{idx}</td>
-                        <td class='desc'><span class='desc-en'>{line.EquipmentName}</span></td> 
+                        <td class='desc'><span class='desc-en'>{WebUtility.HtmlEncode(line.EquipmentName)}</span></td> 
                         <td class='desc'><span class='desc-en'>{line.StartDate:yyyy-MM-dd}</span></td> 
                         <td class='desc'><span class='desc-en'>{line.UnitPrice}</span></td> 
                         <td class='desc'><span class='desc-en'>{line.RentedQty}</span></td> 
@@ -427,11 +428,11 @@ namespace Melvador.Reports
 
       <div class='meta-item'>
         <div class='meta-label'>Invoice No · رقم الفاتورة</div>
-        <div class='meta-value'>{invoicelist.InvoiceNo}</div>
+        <div class='meta-value'>{WebUtility.HtmlEncode(invoicelist.InvoiceNo)}</div>
       </div>
       <div class='meta-item'>
         <div class='meta-label'>Contract No · رقم العقد</div>
-        <div class='meta-value'>{invoicelist.ContractNo}</div>
+        <div class='meta-value'>{WebUtility.HtmlEncode(invoicelist.ContractNo)}</div>
       </div>
       <div class='meta-item'>
         <div class='meta-label'>Date · التاريخ</div>
@@ -439,7 +440,7 @@ namespace Melvador.Reports
       </div>
       <div class='meta-item'>
         <div class='meta-label'>Client · العميل</div>
-        <div class='meta-value' style='font-family:var(--font); font-size:13px;'>{invoicelist.FullName}</div>
+        <div class='meta-value' style='font-family:var(--font); font-size:13px;'>{WebUtility.HtmlEncode(invoicelist.FullName)}</div>
       </div>
 
     </div>
@@ -460,7 +461,7 @@ namespace Melvador.Reports
                  </br>
                  <span>ملاحظات</span>
             </span>             
-            <span class='val-text'>{invoicelist.Notes}</span>
+            <span class='val-text'>{WebUtility.HtmlEncode(invoicelist.Notes)}</span>
           </div>
         </div>
 

@@ -1,3 +1,4 @@
+using System.Net;
 using Melvador.Models;
 using Microsoft.Maui.Storage;
 
@@ -25,10 +26,10 @@ namespace Melvador.Reports
 			string amount = netAmount.ToString("N2");
 			// Each store field falls back to an empty string when the preference has never been
 			// set, so the matching receipt row renders blank rather than failing.
-			string CompanyName = Preferences.Get("CompanyName", "");
-			string CompanyNumRegester = Preferences.Get("NumRegester", "");
-			string CompanyAddress = Preferences.Get("CompanyAddress", "");
-			string CompanyPhone = Preferences.Get("CompanyPhone", "");
+			string CompanyName = WebUtility.HtmlEncode(Preferences.Get("CompanyName", ""));
+			string CompanyNumRegester = WebUtility.HtmlEncode(Preferences.Get("NumRegester", ""));
+			string CompanyAddress = WebUtility.HtmlEncode(Preferences.Get("CompanyAddress", ""));
+			string CompanyPhone = WebUtility.HtmlEncode(Preferences.Get("CompanyPhone", ""));
 
 			// قراءة مسار الصورة من الإعدادات
 			string logoPath = Preferences.Get("CompanyLogoPath", null);
@@ -55,8 +56,8 @@ namespace Melvador.Reports
 
 			// This is an interpolated verbatim string: every literal CSS brace is doubled as {{ }}
 			// so it is not read as a placeholder, and attributes use single quotes because a
-			// double quote would end the string. Transaction and store values are inserted as they
-			// are, without HTML encoding. The page is right-to-left Arabic, but the title block,
+			// double quote would end the string. Transaction and store text is HTML-encoded as it
+			// is inserted. The page is right-to-left Arabic, but the title block,
 			// meta row, numbers and amount box force ltr so English labels and figures read in the
 			// normal order. The print rules remove the card styling and use an A4 page with no
 			// margins.
@@ -314,7 +315,7 @@ namespace Melvador.Reports
         <div class='meta-label'>
           <span>Txn No</span><br/><span>رقم العملية</span>
         </div>
-        <div class='meta-value'>{txn.TxnNo}</div>
+        <div class='meta-value'>{WebUtility.HtmlEncode(txn.TxnNo)}</div>
       </div>
       <div class='meta-item'>
         <div class='meta-label'>
@@ -326,7 +327,7 @@ namespace Melvador.Reports
         <div class='meta-label'>
           <span>Method</span><br/><span>طريقة الدفع</span>
         </div>
-        <div class='meta-value' style='font-family:var(--font);'>{txn.Method}</div>
+        <div class='meta-value' style='font-family:var(--font);'>{WebUtility.HtmlEncode(txn.Method)}</div>
       </div>
     </div>
 
@@ -377,13 +378,13 @@ namespace Melvador.Reports
             <div class='gt-lbl'>
               <span>Txn No</span><br/><span>رقم العملية</span>
             </div>
-            <span class='val'>{txn.TxnNo}</span>
+            <span class='val'>{WebUtility.HtmlEncode(txn.TxnNo)}</span>
           </div>
           <div class='info-row'>
             <div class='gt-lbl'>
               <span>Client</span><br/><span>العميل</span>
             </div>
-            <span class='val-text'>{txn.FullName}</span>
+            <span class='val-text'>{WebUtility.HtmlEncode(txn.FullName)}</span>
           </div>
           <div class='info-row'>
             <div class='gt-lbl'>
@@ -423,7 +424,7 @@ namespace Melvador.Reports
         </thead>
         <tbody>
           <tr>
-            <td>{txn.Type}</td>
+            <td>{WebUtility.HtmlEncode(txn.Type)}</td>
             <td class='num total-cell'>{amount}</td>
           </tr>
         </tbody>
