@@ -30,7 +30,7 @@ namespace Melvador.State
             var items = permissions.Split(',', StringSplitOptions.RemoveEmptyEntries)
               .Select(p => p.Trim());
 
-            var result = permissions.Contains(permissionName);
+            var result = items.Contains(permissionName);
             if (!result)
                 Application.Current.MainPage.DisplayAlert("Access Denied", "You do not have permission",  "OK")
     .ContinueWith(_ => { });

@@ -19,9 +19,6 @@ public partial class LoginVM : ObservableObject
     {
         var services = Application.Current!.Handler!.MauiContext!.Services;
         _authService = services.GetRequiredService<AuthService>();
-
-        UserName = "admin";
-        Password = "admin";
     }
 
     public bool HasError => !string.IsNullOrWhiteSpace(ErrorMessage);

@@ -117,7 +117,7 @@ public class CustomerTests
         var (main, list) = await TwoCustomers();
         var roles = TestApp.Get<RoleService>();
         var role = (await roles.GetAllAsync()).Single();
-        role.Auth = role.Auth.Replace("EditCustomers,", "");
+        role.Auth = role.Auth.Replace("EditCustomers,", "EditCustomersNotes,");
         await roles.UpdateAsync(role);
         Assert.True(await TestApp.Get<AuthService>().LoginAsync("admin", "admin"));
         StandInUser.Shown.Clear();

@@ -89,9 +89,7 @@ static class Ui
     {
         TestApp.Start();
         await store();
-        var login = (LoginVM)((LoginPage)TestApp.Shown).BindingContext;
-        await login.LoginCommand.ExecuteAsync(null);
-        return Assert.IsType<MainPage>(TestApp.Shown);
+        return await TestApp.SignInAsync();
     }
 
     public static async Task<Contract> StoreContractAsync(string status, double total, string customerName = "Sara")

@@ -23,7 +23,9 @@ public class LoginTests
     {
         TestApp.Start();
         var login = (LoginVM)((LoginPage)TestApp.Shown).BindingContext;
+        Assert.True(string.IsNullOrEmpty(login.UserName) && string.IsNullOrEmpty(login.Password));
 
+        login.UserName = "admin";
         login.Password = "wrong";
         await login.LoginCommand.ExecuteAsync(null);
         Assert.Equal(AppResources.Get("IncorrectLoginDetails"), login.ErrorMessage);

@@ -37,7 +37,14 @@ public static class TestApp
     public static async Task<MainPage> LoginAsync(Dictionary<string, string> preferences = null)
     {
         Start(preferences);
+        return await SignInAsync();
+    }
+
+    /// <summary>Signs in as admin on the login page shown; returns the main page.</summary>
+    public static async Task<MainPage> SignInAsync()
+    {
         var login = (LoginVM)((LoginPage)Shown).BindingContext;
+        login.UserName = login.Password = "admin";
         await login.LoginCommand.ExecuteAsync(null);
         return Assert.IsType<MainPage>(Shown);
     }
