@@ -69,6 +69,7 @@ public class DashboardTests
         await TestApp.Get<ContractLineService>().AddAsync(drillLine);
         await TestApp.Get<ContractLineService>().AddAsync(new ContractLine { Contract_ID = contract.ID, Equipment_ID = ladder.ID, Quantity = 2 });
         await TestApp.Get<ContractLineReturnService>().AddAsync(new ContractLineReturn { ContractLine_ID = drillLine.ID, Qty = 1, TypeReturned = "Damaged", ChargeAmount = 50 });
+        await TestApp.Get<ContractLineReturnService>().AddAsync(new ContractLineReturn { ContractLine_ID = drillLine.ID, Qty = 1, TypeReturned = "Normal" });
         await Ui.PayAsync(contract, 300, DateTime.Now.AddDays(-1));
         await Ui.PayAsync(contract, 100, DateTime.Now.AddDays(-20));
         await Ui.PayAsync(contract, 50, DateTime.Now.AddDays(-60));
@@ -82,8 +83,8 @@ public class DashboardTests
         Assert.Equal(1000 + 50 - 450, vm.TotalDueAmount);
         Assert.Equal(new[] { ("Drill", 4), ("Ladder", 2) }, vm.TopEquipments.Select(e => (e.Name, e.RentCount)));
         Assert.Equal(15, vm.AvailableInventory);
-        Assert.Equal(5, vm.RentedInventory);
-        Assert.Equal(5.0 / 15, vm.InventoryRatio, 6);
+        Assert.Equal(4, vm.RentedInventory);
+        Assert.Equal(4.0 / 15, vm.InventoryRatio, 6);
         Assert.Equal(("CNOmar", "Omar", 1000.0), (vm.RecentContracts[0].ContractNo, vm.RecentContracts[0].FullName, vm.RecentContracts[0].TotalAmount));
     }
 }

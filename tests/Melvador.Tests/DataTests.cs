@@ -34,6 +34,29 @@ public class DataTests
     }
 
     [Fact]
+    public async Task NewNumbersFollowTheHighestEvenAfterADelete()
+    {
+        TestApp.Start();
+        var contracts = TestApp.Get<ContractService>();
+        var invoices = TestApp.Get<InvoiceService>();
+        var transactions = TestApp.Get<TransactionService>();
+        var contract = new Contract { ID = "C1", ContractNo = await contracts.NewContractNo() };
+        await contracts.AddAsync(contract);
+        await contracts.AddAsync(new Contract { ID = "C2", ContractNo = await contracts.NewContractNo() });
+        var invoice = new Invoice { InvoiceNo = await invoices.GetNewInvoiceNo() };
+        await invoices.AddAsync(invoice);
+        await invoices.AddAsync(new Invoice { InvoiceNo = await invoices.GetNewInvoiceNo() });
+        var transaction = new Transaction { TxnNo = await transactions.GetNewtxnNo() };
+        await transactions.AddAsync(transaction);
+        await transactions.AddAsync(new Transaction { TxnNo = await transactions.GetNewtxnNo() });
+        await contracts.DeleteAsync(contract);
+        await invoices.DeleteAsync(invoice);
+        await transactions.DeleteAsync(transaction);
+
+        Assert.Equal(("CN3", "FA-3", "NO-3"), (await contracts.NewContractNo(), await invoices.GetNewInvoiceNo(), await transactions.GetNewtxnNo()));
+    }
+
+    [Fact]
     public async Task AmountsOutstandingFollowReturnsAndPayments()
     {
         TestApp.Start();

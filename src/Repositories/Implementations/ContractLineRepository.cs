@@ -93,12 +93,13 @@ namespace Melvador.Repositories.Implementations
         }
         public Task<double> GetRentedInventory()
         {
-            // Quantity on active contracts minus their returns. IFNULL counts lines with no return
+            // Quantity on active contracts minus their returns, summed per line first so a line
+            // with several returns counts its Quantity once. IFNULL counts lines with no return
             // row as zero returned.
             return _database.ExecuteScalarAsync<double>(@"
           Select   SUM(CL.Quantity) - SUM(IFNULL(CLR.Qty, 0))
         FROM ContractLines CL
-            Left JOIN ContractLineReturns CLR  ON CL.ID = CLR.ContractLine_ID
+            Left JOIN (SELECT ContractLine_ID, SUM(Qty) AS Qty FROM ContractLineReturns GROUP BY ContractLine_ID) CLR  ON CL.ID = CLR.ContractLine_ID
             INNER JOIN Contracts C ON C.ID = CL.Contract_ID            
            WHERE  
               C.Status = 'Active' 

@@ -14,11 +14,12 @@ namespace Melvador.Repositories.Implementations
 
 
         /// <summary>
-        /// Next number is the row count plus one: no contracts gives 1, 41 gives 42.
+        /// Next number is the highest number after the "CN" prefix plus one: no contracts gives 1,
+        /// CN41 gives 42, even once an earlier contract is deleted.
         /// </summary>
         public async Task<int> NewContractNo()
         {
-            var ContractCount = (await _database.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM Contracts"));
+            var ContractCount = (await _database.ExecuteScalarAsync<int>("SELECT COALESCE(MAX(CAST(SUBSTR(ContractNo, 3) AS SIGNED)), 0) FROM Contracts"));
             ContractCount += 1;
             return ContractCount;
 

@@ -14,8 +14,8 @@ namespace Melvador.Repositories.Implementations
 
         public async Task<int> GetNewInvoiceNo()
         {
-            // Next number is the invoice count plus one: 0 invoices gives 1.
-            var InvoiceCount = (await _database.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM Invoices"));
+            // Next number is the highest number after the "FA-" prefix plus one: no invoices gives 1.
+            var InvoiceCount = (await _database.ExecuteScalarAsync<int>("SELECT COALESCE(MAX(CAST(SUBSTR(InvoiceNo, 4) AS SIGNED)), 0) FROM Invoices"));
             InvoiceCount += 1;
             return InvoiceCount;
 

@@ -103,7 +103,8 @@ public class TransactionRepository : BaseRepository<Transaction>, ITransactionRe
 
     public async Task<int> GetNewtxnNo()
     {
-       return await _database.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM Transactions") + 1;
+       // The highest number after the "NO-" prefix plus one: no transactions gives 1.
+       return await _database.ExecuteScalarAsync<int>("SELECT COALESCE(MAX(CAST(SUBSTR(TxnNo, 4) AS SIGNED)), 0) FROM Transactions") + 1;
     }
     public async Task<double> GetTotalPaidByContractID(string id)
     {
