@@ -282,6 +282,7 @@ public partial class ContractsDetailVM : ObservableObject
 
         var items = await _customerService.SearchAsync(value);
 
+        Customers.Clear();
         foreach(var item in items)
         {
             Customers.Add(item);
@@ -327,6 +328,7 @@ public partial class ContractsDetailVM : ObservableObject
 
         var items = await _equipmentService.SearchAsync(value);
 
+        Equipments.Clear();
         foreach(var item in items)
         {
             Equipments.Add(item);

@@ -70,7 +70,10 @@ namespace Melvador.ViewModels
 
         private async Task LoadinvoiceNo()
         {
-            InvoiceNo = await _invoiceService.GetNewInvoiceNo();
+            var invoiceNo = await _invoiceService.GetNewInvoiceNo();
+            // An invoice loaded meanwhile keeps its stored number.
+            if (string.IsNullOrWhiteSpace(Id))
+                InvoiceNo = invoiceNo;
         }
 
         private async Task LoadContractDetail(string aID)

@@ -40,13 +40,13 @@ public partial class InvoicesVM : ObservableObject
     [RelayCommand]
     public async Task LoadInvoices()
     {
-        // Both lists are emptied before the query, so the screen shows no rows while the search
-        // runs.
-        _allInvoicesList.Clear();
+        // The shown list is emptied before the query, so the screen shows no rows while the search
+        // runs. The cache is emptied when the reply arrives, so overlapping searches don't add up.
         InvoicesList.Clear();
 
         // The backing field is passed as it is, so it is null until the user first types.
         var exp = await _invoiceService.SearchAsync(searchText);
+        _allInvoicesList.Clear();
         _allInvoicesList.AddRange(exp);
 
         ApplyFilter();

@@ -78,8 +78,8 @@ namespace Melvador.ViewModels
             // These defaults match entries in ListType and ListMethod.
             Type = "Payment";
             Method = "Cash";
-            // Id is still unset at construction, so a new number is always requested here. Loading
-            // an existing transaction later overwrites it.
+            // Id is still unset at construction, so a new number is always requested here. It is
+            // kept only while Id stays unset, so a transaction loaded meanwhile keeps its number.
             LoadtxnNo();
         }
 
@@ -104,9 +104,10 @@ namespace Melvador.ViewModels
 
         private async Task LoadtxnNo()
         {
+            var txnNo = await _transactionService.GetNewtxnNo();
             if (string.IsNullOrWhiteSpace(Id))
             {
-                TxnNo = await _transactionService.GetNewtxnNo();
+                TxnNo = txnNo;
             }
         }
 

@@ -49,10 +49,10 @@ public partial class TransactionsVM : ObservableObject
     [RelayCommand]
     public async Task LoadTransactions()
     {
-        _allTransactions.Clear();
-
         var result = await _transactionService.SearchAsync(searchText);
 
+        // Emptied when the reply arrives, so overlapping searches don't add up.
+        _allTransactions.Clear();
         _allTransactions.AddRange(result);
 
         ApplyFilter();

@@ -182,7 +182,7 @@ public class ContractTests
     public async Task ContractPreviewPrintsAndCloses()
     {
         var main = await TestApp.LoginAsync();
-        var alice = await Rental.CustomerAsync("Alice Martin");
+        var alice = await Rental.CustomerAsync("Alice <b>Martin</b>");
         await Rental.ContractAsync(alice.ID, (await Rental.EquipmentAsync("Drill", day: 1234.5), 1));
         var list = Rental.Show<ContractsPage, ContractsVM>(main);
         await TestApp.Until(() => list.ContractsCount == 1);
@@ -190,7 +190,7 @@ public class ContractTests
         await list.PreviewContractCommand.ExecuteAsync(list.Contracts[0]);
         var html = await Rental.PrintAndCloseAsync<ContractsPage>(main);
         Assert.Contains("CN1", html);
-        Assert.Contains("Alice Martin", html);
+        Assert.Contains("Alice &lt;b&gt;Martin&lt;/b&gt;", html);
         Assert.Contains(1234.5.ToString("N2"), html);
         Assert.Contains("Drill", html);
     }

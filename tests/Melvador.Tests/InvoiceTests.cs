@@ -34,6 +34,8 @@ public class InvoiceTests
 
         var invoices = Rental.Show<InvoicesPage, InvoicesVM>(main);
         await TestApp.Until(() => invoices.InvoicesCount == 1);
+        await Task.WhenAll(invoices.LoadInvoices(), invoices.LoadInvoices());
+        Assert.Equal(1, invoices.InvoicesCount);
         Assert.Equal(("FA-1", "CN1", "Alice Martin", 300.0), (invoices.InvoicesList[0].InvoiceNo, invoices.InvoicesList[0].ContractNo, invoices.InvoicesList[0].FullName, invoices.InvoicesList[0].TotalDue));
     }
 
@@ -41,7 +43,7 @@ public class InvoiceTests
     public async Task InvoicePreviewPrintsAndCloses()
     {
         var main = await TestApp.LoginAsync();
-        var alice = await Rental.CustomerAsync("Alice Martin");
+        var alice = await Rental.CustomerAsync("Alice <b>Martin</b>");
         var contract = await Rental.ContractAsync(alice.ID, (await Rental.EquipmentAsync("Drill", day: 1234.5), 1));
         await TestApp.Get<InvoiceService>().AddAsync(new Invoice
         {
@@ -53,7 +55,7 @@ public class InvoiceTests
         await invoices.PreviewInvoiceCommand.ExecuteAsync(invoices.InvoicesList[0]);
         var html = await Rental.PrintAndCloseAsync<InvoicesPage>(main);
         Assert.Contains("FA-9", html);
-        Assert.Contains("Alice Martin", html);
+        Assert.Contains("Alice &lt;b&gt;Martin&lt;/b&gt;", html);
         Assert.Contains(1234.5.ToString("N2"), html);
         Assert.Contains(234.5.ToString("N2"), html);
         Assert.Contains("Drill", html);

@@ -32,6 +32,8 @@ public class PaymentTests
 
         var payments = Rental.Show<TransactionsPage, TransactionsVM>(main);
         await TestApp.Until(() => payments.TransactionsCount == 1);
+        await Task.WhenAll(payments.LoadTransactions(), payments.LoadTransactions());
+        Assert.Equal(1, payments.TransactionsCount);
         Assert.Equal(("NO-1", "CN1", "Alice Martin", 120.0), (payments.Transactions[0].TxnNo, payments.Transactions[0].ContractNo, payments.Transactions[0].FullName, payments.Transactions[0].Amount));
     }
 
@@ -39,7 +41,7 @@ public class PaymentTests
     public async Task PaymentPreviewPrintsAndCloses()
     {
         var main = await TestApp.LoginAsync();
-        var alice = await Rental.CustomerAsync("Alice Martin");
+        var alice = await Rental.CustomerAsync("Alice <b>Martin</b>");
         var contract = await Rental.ContractAsync(alice.ID, (await Rental.EquipmentAsync("Drill", day: 100), 3));
         await TestApp.Get<TransactionService>().AddAsync(new Transaction
         {
@@ -51,7 +53,7 @@ public class PaymentTests
         await payments.PreviewTransactionCommand.ExecuteAsync(payments.Transactions[0]);
         var html = await Rental.PrintAndCloseAsync<TransactionsPage>(main);
         Assert.Contains("NO-7", html);
-        Assert.Contains("Alice Martin", html);
+        Assert.Contains("Alice &lt;b&gt;Martin&lt;/b&gt;", html);
         Assert.Contains(1234.5.ToString("N2"), html);
     }
 }
