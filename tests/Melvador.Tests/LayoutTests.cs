@@ -6,7 +6,6 @@ using Melvador.Views.Customers;
 using Melvador.Views.Equipments;
 using Melvador.Views.Header;
 using Melvador.Views.Invoices;
-using Melvador.Views.Login;
 using Melvador.Views.Main;
 using Melvador.Views.Settings;
 using Melvador.Views.SideBar;
