@@ -1,3 +1,4 @@
+using Microsoft.Maui.Controls;
 using Melvador.ViewModels;
 
 namespace Melvador.Views.SideBar;
