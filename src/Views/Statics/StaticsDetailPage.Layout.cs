@@ -1,21 +1,20 @@
-#pragma warning disable
-using global::System;
-using global::System.Collections.Generic;
-using global::Microsoft.Maui;
-using global::Microsoft.Maui.Controls;
+using System;
+using System.Collections.Generic;
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Xaml;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Graphics;
 using Melvador.Resources.Strings;
 
 namespace Melvador.Views.Statics {
-    public partial class StaticsDetailPage : global::Microsoft.Maui.Controls.ContentView {
+    public partial class StaticsDetailPage : ContentView {
         /// <summary>
         /// Builds the dashboard in code; bindings resolve against the BindingContext set elsewhere,
         /// with amounts formatted N0, so without fractional digits.
         /// </summary>
         private void InitializeComponent() {
-            string Tr(string key) => ((IMarkupExtension<string>)new TrExtension { Key = key }).ProvideValue(new global::Microsoft.Maui.Controls.Xaml.Internals.XamlServiceProvider());
+            string Tr(string key) => ((IMarkupExtension<string>)new TrExtension { Key = key }).ProvideValue(new Microsoft.Maui.Controls.Xaml.Internals.XamlServiceProvider());
 
             this.SetAppThemeColor(VisualElement.BackgroundColorProperty, Color.FromArgb("#F5F5F5"), Color.FromArgb("#121212"));
 
@@ -46,8 +45,8 @@ namespace Melvador.Views.Statics {
 
             // Summary cards
             var summaryLayout = new FlexLayout {
-                JustifyContent = global::Microsoft.Maui.Layouts.FlexJustify.SpaceBetween,
-                Wrap = global::Microsoft.Maui.Layouts.FlexWrap.Wrap
+                JustifyContent = Microsoft.Maui.Layouts.FlexJustify.SpaceBetween,
+                Wrap = Microsoft.Maui.Layouts.FlexWrap.Wrap
             };
 
             var totalRevenueValue = new Label {
@@ -190,9 +189,8 @@ namespace Melvador.Views.Statics {
             var topEquipmentsList = new CollectionView();
             topEquipmentsList.SetBinding(ItemsView.ItemsSourceProperty, new Binding("TopEquipments"));
             var topEquipmentsTemplate = new DataTemplate();
-            topEquipmentsTemplate.LoadTemplate = new hb {
-                root = this,
-                parentValues = new object[] { topEquipmentsTemplate, topEquipmentsList, topEquipmentsLayout, topEquipmentsCard, chartsGrid, mainLayout, scrollView, this }
+            topEquipmentsTemplate.LoadTemplate = new TopEquipmentTemplate {
+                root = this
             }.LoadDataTemplate;
             topEquipmentsList.ItemTemplate = topEquipmentsTemplate;
             topEquipmentsLayout.Children.Add(topEquipmentsList);
@@ -287,9 +285,8 @@ namespace Melvador.Views.Statics {
             recentList.Header = recentHeader;
 
             var recentTemplate = new DataTemplate();
-            recentTemplate.LoadTemplate = new hc {
-                root = this,
-                parentValues = new object[] { recentTemplate, recentList, recentCard, mainLayout, scrollView, this }
+            recentTemplate.LoadTemplate = new RecentContractTemplate {
+                root = this
             }.LoadDataTemplate;
             recentList.ItemTemplate = recentTemplate;
             recentCard.Content = recentList;

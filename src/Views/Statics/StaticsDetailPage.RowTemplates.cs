@@ -5,10 +5,9 @@ namespace Melvador.Views.Statics
         /// <summary>
         /// One row of the top equipments card: the equipment's name and how many were rented.
         /// </summary>
-        private sealed class hb
+        private sealed class TopEquipmentTemplate
         {
             internal StaticsDetailPage root;
-            internal object[] parentValues;
 
             internal object LoadDataTemplate()
             {
@@ -43,10 +42,9 @@ namespace Melvador.Views.Statics
         /// One row of the recent contracts list, in the four columns of its header: contract,
         /// customer, date and amount.
         /// </summary>
-        private sealed class hc
+        private sealed class RecentContractTemplate
         {
             internal StaticsDetailPage root;
-            internal object[] parentValues;
 
             internal object LoadDataTemplate()
             {
