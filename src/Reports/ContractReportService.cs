@@ -22,7 +22,7 @@ namespace Melvador.Reports
             // The line service is resolved from the running MAUI app's service container on every
             // call instead of being injected. This only works after the app and its handler exist,
             // and GetRequiredService throws if the service is not registered.
-            var contractlist = await Application.Current.Handler.MauiContext.Services.GetRequiredService<ContractLineService>().GetByContractIdAsync(contract.ID);            
+            var contractLines = await Application.Current.Handler.MauiContext.Services.GetRequiredService<ContractLineService>().GetByContractIdAsync(contract.ID);            
             // Store details come from the device preferences. Each one defaults to an empty
             // string, so an unset value renders as an empty cell rather than failing.
             var CompanyName = WebUtility.HtmlEncode(Preferences.Get("CompanyName", ""));
@@ -38,9 +38,9 @@ namespace Melvador.Reports
             int index = 0;
             // A null result from the service leaves the table body empty, but the headers and
             // totals still render.
-            if (contractlist != null)
+            if (contractLines != null)
             {
-                foreach (var s in contractlist)
+                foreach (var s in contractLines)
                 {
                     // The index is incremented before the row is written, so the first row shows
                     // 1.

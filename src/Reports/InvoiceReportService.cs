@@ -24,20 +24,20 @@ namespace Melvador.Reports
            // Resolved from the running MAUI app's service container, so this method only works
            // once Application.Current and its handler exist. GetRequiredService throws if
            // ContractLineReturnService was not registered.
-           var amz=Application.Current.Handler.MauiContext.Services.GetRequiredService<ContractLineReturnService>();
+           var returnService=Application.Current.Handler.MauiContext.Services.GetRequiredService<ContractLineReturnService>();
 
 
             // Store details come from Preferences with empty defaults, so an unset value leaves a
             // blank meta cell instead of failing.
-            string userName = WebUtility.HtmlEncode(Preferences.Get("CompanyName", ""));
+            string companyName = WebUtility.HtmlEncode(Preferences.Get("CompanyName", ""));
             string numRegester = WebUtility.HtmlEncode(Preferences.Get("NumRegester", ""));
-            string adderssStore = WebUtility.HtmlEncode(Preferences.Get("CompanyAddress", ""));
+            string addressStore = WebUtility.HtmlEncode(Preferences.Get("CompanyAddress", ""));
             string phoneStore = WebUtility.HtmlEncode(Preferences.Get("CompanyPhone", ""));
 
             // Lines are fetched by the invoice's Contract_ID, so every line of that contract
             // appears on this invoice. A null result is handled below by leaving the table body
             // empty.
-            List<ContractLineInvoce>? contractLinesList=await amz.GetByContractLineInvoceByIdAsync(invoicelist.Contract_ID);
+            List<ContractLineInvoce>? contractLinesList=await returnService.GetByContractLineInvoceByIdAsync(invoicelist.Contract_ID);
 
             var sb = new StringBuilder();
             int idx = 0;
@@ -408,7 +408,7 @@ namespace Melvador.Reports
        <!-- معلومات المحل -->
           <div class='meta-item'>
             <div class='meta-label'>Store Name · اسم المحل</div>
-            <div class='meta-value'>{userName}</div>
+            <div class='meta-value'>{companyName}</div>
           </div>
           <div class='meta-item'>
             <div class='meta-label'>Registration No · رقم التسجيل</div>
@@ -416,7 +416,7 @@ namespace Melvador.Reports
           </div>
           <div class='meta-item'>
             <div class='meta-label'>Address · العنوان</div>
-            <div class='meta-value'>{adderssStore}</div>
+            <div class='meta-value'>{addressStore}</div>
           </div>
           <div class='meta-item'>
             <div class='meta-label'>Phone · الهاتف</div>

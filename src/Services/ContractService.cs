@@ -28,8 +28,8 @@ public class ContractService
     public async Task<string> NewContractNo()
     {
 
-        var count =await _repo.NewContractNo();
-        return "CN" + count.ToString();
+        var nextNumber =await _repo.NewContractNo();
+        return "CN" + nextNumber;
 
 
     }

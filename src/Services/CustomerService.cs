@@ -28,7 +28,6 @@ public class CustomerService
     public Task AddAsync(Customer customer)
     {
 
-        // 1. توليد الكود التلقائي
         customer.ID = Guid.NewGuid().ToString();
 
         return _repo.InsertAsync(customer);

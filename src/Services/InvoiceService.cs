@@ -15,8 +15,8 @@ public class InvoiceService
     public async Task<string> GetNewInvoiceNo()
     {
 
-        var count = await _repo.GetNewInvoiceNo();
-        return "FA-" + count.ToString();
+        var nextNumber = await _repo.GetNewInvoiceNo();
+        return "FA-" + nextNumber;
 
 
     }

@@ -43,8 +43,8 @@ namespace Melvador.Services
         /// </summary>
         public async Task<string> GetNewtxnNo()
         {
-            int count = await _repo.GetNewtxnNo();
-            return "NO-" + count.ToString();
+            int nextNumber = await _repo.GetNewtxnNo();
+            return "NO-" + nextNumber;
         }
         public async Task DeleteByIdAsync(string id)
         {

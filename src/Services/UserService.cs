@@ -58,9 +58,9 @@ namespace Melvador.Services
             if (user is null)
                 return 0;
 
-            int rows = await _repo.GetCountAsync();
+            int userCount = await _repo.GetCountAsync();
 
-            if (rows > 1)
+            if (userCount > 1)
             {
                 return await _repo.DeleteAsync(user);
             }

@@ -1,3 +1,4 @@
+using Melvador.Data;
 using Melvador.Models;
 using Melvador.Services;
 
@@ -16,7 +17,7 @@ namespace Melvador.State
         {
             CurrentUser = user;
             User_Id = user.ID;
-            Branch_ID=Preferences.Get("CurrentBranchId", "7D98761A-D9E7-4D07-8FBC-6131A1E89635");
+            Branch_ID=Preferences.Get("CurrentBranchId", AppDatabase.DefaultBranchId);
             Activated = LicenseService.IsActivated();
 
             await LoadPermissionsAsync(user.Role_id);

@@ -7,10 +7,8 @@ namespace Melvador.Repositories.Implementations
 {
     public class ActivityRepository : BaseRepository<Activitys>, IActivityRepository
     {
-        protected readonly AppDatabase _database;
         public ActivityRepository(AppDatabase database) : base(database)
         {
-            _database = database;
         }
         public async Task<List<Models.Activitys>> GetRecentActivityAsync()
         {

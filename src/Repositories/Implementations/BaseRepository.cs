@@ -14,7 +14,7 @@ namespace Melvador.Repositories.Implementations
     /// </summary>
     public class BaseRepository<T> : IRepository<T> where T : new()
     {
-        protected readonly AppDatabase aha;
+        protected readonly AppDatabase _database;
 
         /// <summary>
         /// Uses the sqlite-net [Table] name when present, otherwise the class name, so both
@@ -31,13 +31,13 @@ namespace Melvador.Repositories.Implementations
 
         public BaseRepository(AppDatabase database)
         {
-            aha = database;
+            _database = database;
         }
 
         public Task<List<T>> GetAllAsync()
         {
             string sql = "SELECT * FROM " + TableName;
-            return aha.ExecuteQueryAsync<T>(sql);
+            return _database.ExecuteQueryAsync<T>(sql);
         }
 
         public async Task<T?> GetByIdAsync(string id)
@@ -45,18 +45,16 @@ namespace Melvador.Repositories.Implementations
             string sql = "SELECT * FROM " + TableName + " WHERE ID = ?";
 
             // Returns default(T) when no row has that ID.
-            var result = await aha.ExecuteQueryAsync<T>(sql, new object[] { id });
-
-            return result.FirstOrDefault();
+            return (await _database.ExecuteQueryAsync<T>(sql, new object[] { id })).FirstOrDefault();
         }
 
         public async Task<int> InsertAsync(T entity)
         {
             // The SQLite branch wins whenever SqliteDb is non-null; the MySQL path runs only
             // without it.
-            if (aha.SqliteDb != null)
+            if (_database.SqliteDb != null)
             {
-                return await aha.SqliteDb.InsertAsync(entity);
+                return await _database.SqliteDb.InsertAsync(entity);
             }
 
             var props = typeof(T).GetProperties();
@@ -69,7 +67,7 @@ namespace Melvador.Repositories.Implementations
             string sql =
                 $"INSERT INTO {TableName} ({columns}) VALUES ({values})";
 
-            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, aha.MySqlDb);
+            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, _database.MySqlDb);
 
             foreach (var p in props)
                 cmd.Parameters.AddWithValue("@" + p.Name, p.GetValue(entity) ?? DBNull.Value);
@@ -79,9 +77,9 @@ namespace Melvador.Repositories.Implementations
 
         public async Task<int> UpdateAsync(T entity)
         {
-            if (aha.SqliteDb != null)
+            if (_database.SqliteDb != null)
             {
-                return await aha.SqliteDb.UpdateAsync(entity);
+                return await _database.SqliteDb.UpdateAsync(entity);
             }
 
             var props = typeof(T).GetProperties();
@@ -94,7 +92,7 @@ namespace Melvador.Repositories.Implementations
             string sql =
                 $"UPDATE {TableName} SET {setPart} WHERE ID=@ID";
 
-            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, aha.MySqlDb);
+            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, _database.MySqlDb);
 
             // Null property values are sent as DBNull so the column receives SQL NULL.
             foreach (var p in props)
@@ -117,15 +115,15 @@ namespace Melvador.Repositories.Implementations
 
         public async Task<int> DeleteByIdAsync(string id)
         {
-            if (aha.SqliteDb != null)
+            if (_database.SqliteDb != null)
             {
                 // sqlite-net deletes by T's mapped primary key, not by a column looked up by name.
-                return await aha.SqliteDb.DeleteAsync<T>(id);
+                return await _database.SqliteDb.DeleteAsync<T>(id);
             }
 
             string sql = "DELETE FROM " + TableName + " WHERE ID=@id";
 
-            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, aha.MySqlDb);
+            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, _database.MySqlDb);
             cmd.Parameters.AddWithValue("@id", id);
 
             return await cmd.ExecuteNonQueryAsync();
@@ -133,19 +131,16 @@ namespace Melvador.Repositories.Implementations
 
         public async Task<int> GetCountAsync()
         {
-            if (aha.SqliteDb != null)
+            if (_database.SqliteDb != null)
             {
-                
-                var table = aha.SqliteDb.Table<T>();
-                return await table.CountAsync();
+                return await _database.SqliteDb.Table<T>().CountAsync();
             }
 
             var sql = $"SELECT COUNT(*) FROM {TableName}";
-            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, aha.MySqlDb);
+            using var cmd = new MySql.Data.MySqlClient.MySqlCommand(sql, _database.MySqlDb);
 
-            object? res = await cmd.ExecuteScalarAsync();
             // COUNT(*) comes back as a 64-bit value; Convert narrows it to int.
-            return Convert.ToInt32(res);
+            return Convert.ToInt32(await cmd.ExecuteScalarAsync());
 
         }
 

@@ -6,10 +6,8 @@ namespace Melvador.Repositories.Implementations
 {
     public class BranchRepository : BaseRepository<Branch>, IBranchRepository
     {
-        protected readonly AppDatabase _database;
         public BranchRepository(AppDatabase database) : base(database)
         {
-            _database = database;
         }
         public Task<List<Branch>> GetActiveAsync()
         {
@@ -26,10 +24,7 @@ namespace Melvador.Repositories.Implementations
             // Blank or whitespace input lists every branch by name instead of filtering.
             if (string.IsNullOrWhiteSpace(text))
             {
-                const string sql0 =
-                   "SELECT * FROM Branchs ORDER BY Name";
-
-                return _database.ExecuteQueryAsync<Branch>(sql0);
+                return _database.ExecuteQueryAsync<Branch>("SELECT * FROM Branchs ORDER BY Name");
             }
 
             // Contains match: "12" becomes "%12%", matching any name or phone with 12 inside. A %

@@ -7,12 +7,10 @@ namespace Melvador.Repositories.Implementations
 {
     public class ContractLineRepository : BaseRepository<ContractLine>, IContractLineRepository
     {
-        protected readonly AppDatabase _database;
 
         public ContractLineRepository(AppDatabase database)
             : base(database)
         {
-            _database = database;
         }
         
 

@@ -7,12 +7,10 @@ namespace Melvador.Repositories.Implementations
     public class ContractLineReturnRepository : BaseRepository<ContractLineReturn>,
         IContractLineReturnRepository
     {
-        protected readonly AppDatabase _database;
 
         public ContractLineReturnRepository(AppDatabase database)
             : base(database)
         {
-            _database = database;
         }
 
         public Task<List<ContractLineReturn>> SearchAsync(string text)
@@ -44,7 +42,7 @@ namespace Melvador.Repositories.Implementations
         {
             // The ID is wrapped in % so the filter is a contains match on Contract_ID, not an
             // equality test.
-            var id = "%" + contractId + "%";
+            var contractIdPattern = "%" + contractId + "%";
 
             return _database.ExecuteQueryAsync<ContractLineReturnList>(@"
                 SELECT clr.*, e.Name AS EquipmentName, e.RefundDefault AS Refund 
@@ -52,14 +50,14 @@ namespace Melvador.Repositories.Implementations
                 INNER JOIN ContractLines cl ON cl.ID = clr.ContractLine_ID
                 INNER JOIN Equipments e ON e.ID = cl.Equipment_ID
                 WHERE cl.Contract_ID LIKE ?
-            ", new object[] { id });
+            ", new object[] { contractIdPattern });
         }
 
         public Task<List<ContractLineInvoce>> GetByContractLineInvoceByIdAsync(
 
            string contractId)
         {
-            var id = "%" + contractId + "%";
+            var contractIdPattern = "%" + contractId + "%";
 
             // One row per contract line. Return quantities are split by TypeReturned; any other
             // type falls outside all three columns. The left join plus COALESCE gives zeros for
@@ -103,7 +101,7 @@ GROUP BY
     cl.PricingUnit,
     cl.Duration,
     cl.UnitPrice
-            ", new object[] { id });
+            ", new object[] { contractIdPattern });
         }
     }
 }

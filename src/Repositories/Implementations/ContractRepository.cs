@@ -6,10 +6,8 @@ namespace Melvador.Repositories.Implementations
 {
     public class ContractRepository : BaseRepository<Contract>, IContractRepository
     {
-        protected readonly AppDatabase _database;
         public ContractRepository(AppDatabase database) : base(database)
         {
-            _database = database;
         }
 
 
@@ -19,17 +17,14 @@ namespace Melvador.Repositories.Implementations
         /// </summary>
         public async Task<int> NewContractNo()
         {
-            var ContractCount = (await _database.ExecuteScalarAsync<int>("SELECT COALESCE(MAX(CAST(SUBSTR(ContractNo, 3) AS SIGNED)), 0) FROM Contracts"));
-            ContractCount += 1;
-            return ContractCount;
+            return await _database.ExecuteScalarAsync<int>("SELECT COALESCE(MAX(CAST(SUBSTR(ContractNo, 3) AS SIGNED)), 0) FROM Contracts") + 1;
 
         }
         public async Task<int> GetAllActive()
         {
             // LIKE with no wildcards matches 'Active' exactly, except that SQLite's LIKE ignores
             // ASCII case.
-            var ContractCount = (await _database.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM Contracts where Status Like 'Active' "));            
-            return ContractCount;
+            return await _database.ExecuteScalarAsync<int>("SELECT COUNT(*) FROM Contracts where Status Like 'Active' ");
 
         }
 

@@ -6,10 +6,8 @@ namespace Melvador.Repositories.Implementations
 {
     public class CustomerRepository : BaseRepository<Customer>, ICustomerRepository
     {
-        protected readonly AppDatabase _database;
         public CustomerRepository(AppDatabase database) : base(database)
         {
-            _database = database;
         }
 
 

@@ -6,10 +6,8 @@ namespace Melvador.Repositories.Implementations
 {
     public class EquipmentRepository : BaseRepository<Equipment>, IEquipmentRepository
     {
-        protected readonly AppDatabase _database;
         public EquipmentRepository(AppDatabase database) : base(database)
         {
-            _database = database;
         }
 
         public async Task<List<TopEquipments>> GetTopEquipments()

@@ -6,18 +6,14 @@ namespace Melvador.Repositories.Implementations
 {
     public class InvoiceRepository : BaseRepository<Invoice>, IInvoiceRepository
     {
-        protected readonly AppDatabase _database;
         public InvoiceRepository(AppDatabase database) : base(database)
         {
-            _database = database;
         }
 
         public async Task<int> GetNewInvoiceNo()
         {
             // Next number is the highest number after the "FA-" prefix plus one: no invoices gives 1.
-            var InvoiceCount = (await _database.ExecuteScalarAsync<int>("SELECT COALESCE(MAX(CAST(SUBSTR(InvoiceNo, 4) AS SIGNED)), 0) FROM Invoices"));
-            InvoiceCount += 1;
-            return InvoiceCount;
+            return await _database.ExecuteScalarAsync<int>("SELECT COALESCE(MAX(CAST(SUBSTR(InvoiceNo, 4) AS SIGNED)), 0) FROM Invoices") + 1;
 
         }
 

@@ -6,10 +6,8 @@ namespace Melvador.Repositories.Implementations
 {
     public class RoleRepository : BaseRepository<Role>, IRoleRepository
     {
-        protected readonly AppDatabase _database;
         public RoleRepository(AppDatabase database) : base(database)
         {
-            _database = database;
         }
 
         public Task<List<Role>> SearchAsync(string text)

@@ -7,10 +7,8 @@ using Melvador.Repositories.Interfaces;
 namespace Melvador.Repositories.Implementations;
 public class TransactionRepository : BaseRepository<Transaction>, ITransactionRepository
 {
-    protected readonly AppDatabase _database;
     public TransactionRepository(AppDatabase database) : base(database)
     {
-        _database = database;
     }
 
     public Task<int> GetCount()

@@ -7,10 +7,8 @@ using Melvador.Repositories.Interfaces;
 namespace Melvador.Repositories.Implementations;
 public class UserRepository : BaseRepository<User>, IUserRepository
 {
-    protected readonly AppDatabase _database;
     public UserRepository(AppDatabase database) : base(database)
     {
-        _database = database;
     }
 
     public async Task<User?> GetByUserNameAndPasswordAsync(string userName, string password)
