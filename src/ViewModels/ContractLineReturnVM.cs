@@ -13,7 +13,7 @@ namespace Melvador.ViewModels
 {
     public partial class ContractLineReturnVM : ObservableObject
     {
-        public string _ContractId { get; set; }
+        public string ContractId { get; set; }
         private readonly ContractService _contractService;
         private readonly ContractLineService _contractLineService;
         private readonly ContractLineReturnService _contractLineReturnService;
@@ -98,7 +98,7 @@ namespace Melvador.ViewModels
             _contractLineReturnService = services.GetRequiredService<ContractLineReturnService>();
             _appState = services.GetRequiredService<AppState>();
 
-            _ContractId = contractId;
+            ContractId = contractId;
             // Defaults to Normal; the charge stays unchanged here because no line is selected yet.
             SelectedReturnType = EquipmentReturnTypeList.First();
         }
@@ -108,20 +108,20 @@ namespace Melvador.ViewModels
         {
             // Runs in sequence, so the header number loads before both lists.
             await LoadContractNo();
-            await LoadEquipments();
+            await LoadContractLines();
             await LoadEquipmentReturns();
         }
         private async Task LoadContractNo()
         {
             // A blank id leaves ContractNo as it was.
-            if (string.IsNullOrWhiteSpace(_ContractId)) return;
-            var contract = await _contractService.GetByIdAsync(_ContractId);
+            if (string.IsNullOrWhiteSpace(ContractId)) return;
+            var contract = await _contractService.GetByIdAsync(ContractId);
             ContractNo = contract.ContractNo;
         }
-        private async Task LoadEquipments()
+        private async Task LoadContractLines()
         {
             ContractLineList.Clear();
-            var items = await _contractLineService.GetByContractIdAsync(_ContractId);
+            var items = await _contractLineService.GetByContractIdAsync(ContractId);
             foreach (var item in items)
             {
                 ContractLineList.Add(item);
@@ -130,7 +130,7 @@ namespace Melvador.ViewModels
         private async Task LoadEquipmentReturns()
         {
             ContractLineReturnList.Clear();
-            var items = await _contractLineReturnService.GetByContractIdAsync(_ContractId);
+            var items = await _contractLineReturnService.GetByContractIdAsync(ContractId);
             foreach (var item in items)
                 ContractLineReturnList.Add(item);
         }
@@ -159,7 +159,7 @@ namespace Melvador.ViewModels
             SelectedReturnType = EquipmentReturnTypeList.First();
             ChargeAmount = 0;
             Notes = string.Empty;
-            await LoadEquipments();
+            await LoadContractLines();
             await LoadEquipmentReturns();
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Melvador.Data;
 using Melvador.Models;
 using Melvador.Resources.Strings;
 using Melvador.Services;
@@ -121,18 +122,18 @@ public partial class ContractsDetailVM : ObservableObject
     {
         // Services come from the MAUI container because the constructor takes no parameters. The
         // application handler must exist before this runs.
-        var sp = Application.Current.Handler.MauiContext.Services;
+        var services = Application.Current.Handler.MauiContext.Services;
 
-        _contractService = sp.GetRequiredService<ContractService>();
-        _contractLineService = sp.GetRequiredService<ContractLineService>();
-        _customerService = sp.GetRequiredService<CustomerService>();
-        _equipmentService = sp.GetRequiredService<EquipmentService>();
-        _appState = sp.GetRequiredService<AppState>();
+        _contractService = services.GetRequiredService<ContractService>();
+        _contractLineService = services.GetRequiredService<ContractLineService>();
+        _customerService = services.GetRequiredService<CustomerService>();
+        _equipmentService = services.GetRequiredService<EquipmentService>();
+        _appState = services.GetRequiredService<AppState>();
         Branch_ID = _appState.Branch_ID;
 
         // A new contract starts with this fixed customer ID under the guest-customer label, so a
         // customer does not have to be picked.
-        Customer_id = "7D98761A-D9E7-4D07-8FBC-6131A1E88523";
+        Customer_id = AppDatabase.GuestCustomerId;
         FullName = AppResources.Get("GuestCustomer");
 
         // Adding, removing or clearing lines updates the total. Edits inside a line are caught by
@@ -224,13 +225,13 @@ public partial class ContractsDetailVM : ObservableObject
 
         foreach(var line in lines)
         {
-            var equ = await _equipmentService.GetByIdAsync(line.Equipment_ID);
+            var equipment = await _equipmentService.GetByIdAsync(line.Equipment_ID);
             var vm = new ContractLineVM
             {
                 ID = line.ID,
-                NameEquipment = equ.Name,
+                NameEquipment = equipment.Name,
                 Status = line.Status,
-                Equipment_ID = equ.ID,
+                Equipment_ID = equipment.ID,
                 UnitPrice = line.UnitPrice,
                 Quantity = line.Quantity,
                 Duration = line.Duration,
@@ -300,7 +301,7 @@ public partial class ContractsDetailVM : ObservableObject
         var page = new Views.Customers.CustomersDetailPage(new CustomersDetailVM
         {
             Id = id,
-            PageRetur = "DetailContract"
+            ReturnPage = "DetailContract"
         });
 
         // Navigation goes through the MainPage stored under "MainPageRef". If it is absent,
@@ -566,7 +567,7 @@ public partial class ContractsDetailVM : ObservableObject
     {
         var page = new Views.Customers.CustomersDetailPage(new CustomersDetailVM
         {
-            PageRetur = "DetailContract"
+            ReturnPage = "DetailContract"
         });
 
         if(Application.Current.Resources.TryGetValue("MainPageRef", out var main))

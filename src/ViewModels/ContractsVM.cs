@@ -94,7 +94,7 @@ public partial class ContractsVM : ObservableObject
         OpenTransactionsDetail(contract.ID);
     }
 
-    private async Task ReutreEquipments(ContractList contract)
+    private async Task ReturnEquipments(ContractList contract)
     {
         if (contract == null)
             return;
@@ -169,7 +169,7 @@ public partial class ContractsVM : ObservableObject
         }
         if (action == AppResources.Get("ReturnEquipments"))
         {
-            await ReutreEquipments(contract);
+            await ReturnEquipments(contract);
             return;
         }
         if (action == AppResources.Get("CreateInvoice"))
@@ -267,7 +267,7 @@ public partial class ContractsVM : ObservableObject
         var viewModel = new TransactionsDetailVM(transactionService,_contractService)
         {
             Contract_ID = contractId,
-            PageRetur="PageContract"
+            ReturnPage="PageContract"
         };
 
         var page = new TransactionsDetailPage(viewModel);
@@ -284,7 +284,7 @@ public partial class ContractsVM : ObservableObject
         var viewModel = new InvoicesDetailVM()
         {
             Contract_ID = contractId,
-            PageRetur = "PageContract"
+            ReturnPage = "PageContract"
         };
 
         var page = new InvoicesDetailPage(viewModel);
@@ -298,16 +298,16 @@ public partial class ContractsVM : ObservableObject
     }
 
     [RelayCommand]
-    private async Task PreviewContract(ContractList txn)
+    private async Task PreviewContract(ContractList contract)
     {
-        if (txn == null)
+        if (contract == null)
             return;
         var reportService = new ContractReportService();
         // The report HTML is fully generated before navigation, so the preview page receives
         // finished markup.
-        var viewModel = new PreviewVM(reportHTML: await reportService.GenerateHtml(txn))
+        var viewModel = new PreviewVM(reportHTML: await reportService.GenerateHtml(contract))
         {
-            PageRetur = "Contract",
+            ReturnPage = "Contract",
         };
 
         var page = new PreviewPage(viewModel);

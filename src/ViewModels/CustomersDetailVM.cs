@@ -21,7 +21,7 @@ public partial class CustomersDetailVM : ObservableObject
     /// </summary>
     private readonly CustomerService _customerService;
     private readonly AppState _appState;
-    public string PageRetur;
+    public string ReturnPage;
 
     [ObservableProperty]
     private string id;
@@ -69,18 +69,18 @@ public partial class CustomersDetailVM : ObservableObject
     {
         try
         {
-            var txn =await _customerService.GetByIdAsync(id);
+            var customer =await _customerService.GetByIdAsync(id);
             // If no record is found, the form stays as it is and no message is shown.
-            if (txn != null)
+            if (customer != null)
             {
-                Branch_ID = txn.Branch_ID;
-                CustomerFullName = txn.FullName;
-                CustomerPhone = txn.Phone;
-                CustomerEmail = txn.Email;
-                CustomerNationalId = txn.NationalId;
-                CustomerAddress = txn.Address;
-                CustomerNotes = txn.Notes;
-                IsActive = txn.IsActive;
+                Branch_ID = customer.Branch_ID;
+                CustomerFullName = customer.FullName;
+                CustomerPhone = customer.Phone;
+                CustomerEmail = customer.Email;
+                CustomerNationalId = customer.NationalId;
+                CustomerAddress = customer.Address;
+                CustomerNotes = customer.Notes;
+                IsActive = customer.IsActive;
             }
         }
         catch (Exception ex)
@@ -96,9 +96,9 @@ public partial class CustomersDetailVM : ObservableObject
     {
         // "DetailContract" goes back to a contract detail page created without an id. Any other
         // value, including null, goes to the customer list.
-        if (PageRetur == "DetailContract")
+        if (ReturnPage == "DetailContract")
         {
-            var viewModel = new ContractsDetailVM { };
+            var viewModel = new ContractsDetailVM();
 
             var page = new ContractsDetailPage(viewModel);
 
@@ -131,7 +131,7 @@ public partial class CustomersDetailVM : ObservableObject
         // A blank id means a new customer with a fresh GUID. The same check below picks AddAsync
         // over UpdateAsync, so the two must agree. Branch_ID is taken from the app state, not from
         // the loaded record.
-        var txn = new Customer
+        var customer = new Customer
         {
             ID = string.IsNullOrWhiteSpace(id)
                     ? Guid.NewGuid().ToString()
@@ -150,11 +150,11 @@ public partial class CustomersDetailVM : ObservableObject
         {
             if (string.IsNullOrWhiteSpace(id))
             {
-                await _customerService.AddAsync(txn);
+                await _customerService.AddAsync(customer);
             }
             else
             {
-                await _customerService.UpdateAsync(txn);
+                await _customerService.UpdateAsync(customer);
             }
 
             // Navigation happens only after the save succeeds. On failure the error is shown and

@@ -21,7 +21,7 @@ namespace Melvador.ViewModels
         /// "PageContract" returns to the contract list after saving or going back. Any other value,
         /// including null, returns to the invoice list.
         /// </summary>
-        public string PageRetur { get; set; }
+        public string ReturnPage { get; set; }
 
         [ObservableProperty]
         string id;
@@ -65,31 +65,30 @@ namespace Melvador.ViewModels
         }
         public async Task InitializeAsync()
         {
-            await LoadinvoiceNo();
+            await LoadNewInvoiceNo();
         }
 
-        private async Task LoadinvoiceNo()
+        private async Task LoadNewInvoiceNo()
         {
-            var invoiceNo = await _invoiceService.GetNewInvoiceNo();
+            var newInvoiceNo = await _invoiceService.GetNewInvoiceNo();
             // An invoice loaded meanwhile keeps its stored number.
             if (string.IsNullOrWhiteSpace(Id))
-                InvoiceNo = invoiceNo;
+                InvoiceNo = newInvoiceNo;
         }
 
-        private async Task LoadContractDetail(string aID)
+        private async Task LoadContractDetail(string contractId)
         {
-            var Contract = await _contractService.GetByIdAsync(aID);
+            var contract = await _contractService.GetByIdAsync(contractId);
             // For a new invoice, the contract total becomes TotalLines and the sum of its
-            // transactions becomes TotalPaid. Each assignment triggers CalcTotalPaid.
-            TotalLines = Contract.TotalAmount;
-            var paid = await _transactionService.GetTotalPaidByContractID(aID);
-            TotalPaid = paid;
+            // transactions becomes TotalPaid. Each assignment triggers CalcTotalDue.
+            TotalLines = contract.TotalAmount;
+            TotalPaid = await _transactionService.GetTotalPaidByContractID(contractId);
         }
 
         /// <summary>
         /// Runs whenever either total changes. Example: 500 in lines and 320 paid gives 180 due.
         /// </summary>
-        private void CalcTotalPaid()
+        private void CalcTotalDue()
         {
             TotalDue = TotalLines - TotalPaid;
         }
@@ -136,18 +135,18 @@ namespace Melvador.ViewModels
         }
         partial void OnTotalLinesChanged(double value)
         {
-            CalcTotalPaid();
+            CalcTotalDue();
         }
         partial void OnTotalPaidChanged(double value)
         {
-            CalcTotalPaid();
+            CalcTotalDue();
 
         }
 
         [RelayCommand]
         private async Task SaveInvoice()
         {
-            var fetchedInvoice = new Invoice
+            var invoice = new Invoice
             {
                 ID = string.IsNullOrWhiteSpace(Id) ? Guid.NewGuid().ToString() : Id,
                 User_ID = _appState.User_Id,
@@ -165,17 +164,17 @@ namespace Melvador.ViewModels
             {
                 if (string.IsNullOrWhiteSpace(id))
                 {
-                    await _invoiceService.AddAsync(fetchedInvoice);
+                    await _invoiceService.AddAsync(invoice);
                 }
                 else
                 {
-                    await _invoiceService.UpdateAsync(fetchedInvoice);
+                    await _invoiceService.UpdateAsync(invoice);
                 }
 
                 // Reached only if the add or update did not throw. On failure the contract stays
                 // open and the page stays shown.
                 await CloseContract();
-                OpenPageRetur();
+                OpenReturnPage();
             }
             catch (Exception ex)
             {
@@ -198,12 +197,12 @@ namespace Melvador.ViewModels
         [RelayCommand]
         private async Task GoToBack()
         {
-            OpenPageRetur();
+            OpenReturnPage();
         }
 
-        private void OpenPageRetur()
+        private void OpenReturnPage()
         {
-            if (PageRetur == "PageContract")
+            if (ReturnPage == "PageContract")
             {
                 var p = new ContractsPage(new ContractsVM());
                 if (Application.Current.Resources.TryGetValue("MainPageRef", out var mainPageRef))

@@ -176,7 +176,7 @@ public partial class InvoicesVM : ObservableObject
         // "Invoice" makes the preview's back command open a new invoice list.
         var page = new PreviewPage(new PreviewVM(html)
         {
-            PageRetur = "Invoice"
+            ReturnPage = "Invoice"
         });
 
         if (Application.Current.Resources.TryGetValue("MainPageRef", out var obj) && obj is MainPage main)

@@ -15,7 +15,7 @@ public partial class PreviewVM : ObservableObject
     /// <summary>
     /// The caller sets this after construction. It selects which page GoToBack rebuilds.
     /// </summary>
-    public string PageRetur;
+    public string ReturnPage;
 
     public PreviewVM(string reportHTML)
     {
@@ -24,16 +24,16 @@ public partial class PreviewVM : ObservableObject
 
     [RelayCommand]
     private async Task GoToBack()
-        => OpenPageRetur();
+        => OpenReturnPage();
 
     /// <summary>
     /// Only "Transaction", "Invoice" and "Contract" are handled. Any other value, or null, keeps
     /// the preview shown. Each branch builds a fresh view model, so earlier state such as search
     /// text is not carried back.
     /// </summary>
-    private void OpenPageRetur()
+    private void OpenReturnPage()
     {
-        if (PageRetur == "Transaction")
+        if (ReturnPage == "Transaction")
         {
             var page = new TransactionsPage(new TransactionsVM());
             if (Application.Current.Resources.TryGetValue("MainPageRef", out var obj) && obj is MainPage main)
@@ -42,7 +42,7 @@ public partial class PreviewVM : ObservableObject
                 return;
             }
         }
-        if (PageRetur == "Invoice")
+        if (ReturnPage == "Invoice")
         {
             var page = new InvoicesPage(new InvoicesVM());
             if (Application.Current.Resources.TryGetValue("MainPageRef", out var obj) && obj is MainPage main)
@@ -51,7 +51,7 @@ public partial class PreviewVM : ObservableObject
                 return;
             }
         }
-        if (PageRetur == "Contract")
+        if (ReturnPage == "Contract")
         {
             var page = new ContractsPage(new ContractsVM());
             if (Application.Current.Resources.TryGetValue("MainPageRef", out var obj) && obj is MainPage main)

@@ -36,7 +36,7 @@ namespace Melvador.ViewModels
         {
             // Requires the application's handler to be attached; otherwise services is null and
             // the first GetRequiredService call throws.
-            var services = ((Microsoft.Maui.Controls.Application.Current as Microsoft.Maui.Controls.Element)?.Handler?.MauiContext?.Services)!;
+            var services = Application.Current?.Handler?.MauiContext?.Services;
 
             _customerService = services.GetRequiredService<CustomerService>();
             _contractService = services.GetRequiredService<ContractService>();
@@ -119,7 +119,7 @@ namespace Melvador.ViewModels
 
         private void OpenStaticsDetail(string id = "")
         {
-            var page = new StaticsDetailPage(new StaticsDetailVM { });
+            var page = new StaticsDetailPage(new StaticsDetailVM());
             if (Application.Current!.Resources.TryGetValue("MainPageRef", out object? mainPageRef))
             {
                 var mainPage = mainPageRef as MainPage;

@@ -26,7 +26,7 @@ namespace Melvador.ViewModels
         /// "PageContract" returns to the contracts list after save or back. Any other value,
         /// including null, returns to the transactions list.
         /// </summary>
-        public string PageRetur;
+        public string ReturnPage;
 
         [ObservableProperty]
         private string id;
@@ -71,7 +71,7 @@ namespace Melvador.ViewModels
 
         public TransactionsDetailVM(TransactionService transactionService, ContractService contractService)
         {
-            var services = ((Microsoft.Maui.Controls.Application.Current as Microsoft.Maui.Controls.Element)?.Handler?.MauiContext?.Services)!;
+            var services = Application.Current?.Handler?.MauiContext?.Services;
             _transactionService = transactionService;
             _contractService = contractService;
             _appState = services.GetRequiredService<AppState>();
@@ -80,7 +80,7 @@ namespace Melvador.ViewModels
             Method = "Cash";
             // Id is still unset at construction, so a new number is always requested here. It is
             // kept only while Id stays unset, so a transaction loaded meanwhile keeps its number.
-            LoadtxnNo();
+            LoadNewTxnNo();
         }
 
         partial void OnIdChanged(string value)
@@ -102,12 +102,12 @@ namespace Melvador.ViewModels
             }
         }
 
-        private async Task LoadtxnNo()
+        private async Task LoadNewTxnNo()
         {
-            var txnNo = await _transactionService.GetNewtxnNo();
+            var newTxnNo = await _transactionService.GetNewtxnNo();
             if (string.IsNullOrWhiteSpace(Id))
             {
-                TxnNo = txnNo;
+                TxnNo = newTxnNo;
             }
         }
 
@@ -151,7 +151,7 @@ namespace Melvador.ViewModels
         {
             // New records get a fresh GUID. Edits reuse Id so the update targets the same record.
             // User_ID is taken from the current app state on both paths.
-            var model = new Melvador.Models.Transaction
+            var model = new Transaction
             {
                 ID = string.IsNullOrWhiteSpace(Id) ? Guid.NewGuid().ToString() : Id,
                 User_ID = _appState.User_Id,
@@ -178,7 +178,7 @@ namespace Melvador.ViewModels
                 }
                 // Navigation happens only after a successful save. On an exception the form stays
                 // open behind the alert.
-                OpenPageRetur();
+                OpenReturnPage();
             }
             catch (Exception ex)
             {
@@ -189,12 +189,12 @@ namespace Melvador.ViewModels
         [RelayCommand]
         private async Task GoToBack()
         {
-            OpenPageRetur();
+            OpenReturnPage();
         }
 
-        private void OpenPageRetur()
+        private void OpenReturnPage()
         {
-            if (PageRetur == "PageContract")
+            if (ReturnPage == "PageContract")
             {
                 var page = new ContractsPage(new ContractsVM());
                 if (Application.Current!.Resources.TryGetValue("MainPageRef", out object? mainPageRef))

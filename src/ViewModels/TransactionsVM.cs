@@ -64,7 +64,7 @@ public partial class TransactionsVM : ObservableObject
     [RelayCommand]
     private async Task AddTransaction()
     {
-         OpenInvoiceDetail();
+         OpenTransactionDetail();
     }
 
     // ========================
@@ -75,7 +75,7 @@ public partial class TransactionsVM : ObservableObject
         if (txn == null) return;
         if (!_appState.HasPermission("EditTransactions")) return;
 
-        OpenInvoiceDetail( txn.ID);
+        OpenTransactionDetail( txn.ID);
     }
 
     // ========================
@@ -131,18 +131,16 @@ public partial class TransactionsVM : ObservableObject
     }
 
     // ========================
-    // فتح صفحة الفاتورة
+    // فتح صفحة المعاملة
     // ========================
-    private void OpenInvoiceDetail( string id=""  )
+    private void OpenTransactionDetail( string id=""  )
     {
         var vm = new TransactionsDetailVM(_transactionService,_contractService)
         {
             Id = id,
         };
 
-        var page = new Views.Transactions.TransactionsDetailPage(vm)
-        {
-        };
+        var page = new Views.Transactions.TransactionsDetailPage(vm);
 
         if (Application.Current.Resources.TryGetValue("MainPageRef", out var mainRef))
         {
@@ -157,18 +155,14 @@ public partial class TransactionsVM : ObservableObject
     {
         if (txn == null) return;
 
-        var service = new  TransactionReportService();
+        var reportService = new TransactionReportService();
 
-        var html = service.GenerateHtml(txn);
-
-        var vm = new PreviewVM(html)
+        var vm = new PreviewVM(reportService.GenerateHtml(txn))
         {
-            PageRetur = "Transaction",// تحديد آخر صفحة (التي سيعود إليها أمر الإلغاء)
+            ReturnPage = "Transaction",// تحديد آخر صفحة (التي سيعود إليها أمر الإلغاء)
         };
 
-        var page = new Views.Reports.PreviewPage(vm)
-        {
-        };
+        var page = new Views.Reports.PreviewPage(vm);
 
         if (Application.Current.Resources.TryGetValue("MainPageRef", out var mainRef))
         {
