@@ -10,11 +10,11 @@ public partial class SettingsVM : ObservableObject
     /// </summary>
     public const string MailServerKey = "MailServer";
 
-    public Task CheckMailConfigurationAsync(Label settings)
+    public Task CheckMailConfigurationAsync(Label mailStatusLabel)
     {
         bool configured = !string.IsNullOrWhiteSpace(Preferences.Get(MailServerKey, ""));
-        settings.Text = configured ? AppResources.Get("MailConfigured") : AppResources.Get("MailNotConfigured");
-        settings.TextColor = (Color)Application.Current!.Resources[configured ? "Success" : "Warning"];
+        mailStatusLabel.Text = configured ? AppResources.Get("MailConfigured") : AppResources.Get("MailNotConfigured");
+        mailStatusLabel.TextColor = (Color)Application.Current!.Resources[configured ? "Success" : "Warning"];
         return Task.CompletedTask;
     }
 }

@@ -15,7 +15,7 @@ public class SettingsTests
 
         sidebar.GoToSettingsCommand.Execute(null);
         var page = Assert.IsType<SettingsPage>(main.Content());
-        var state = page.FindByName<Label>("settings");
+        var state = page.FindByName<Label>("mailStatusLabel");
         await TestApp.Until(() => state.Text == AppResources.Get("MailNotConfigured"));
 
         page.GetVisualTreeDescendants().OfType<Button>().Single(b => b.Text == AppResources.Get("Email")).SendClicked();
@@ -23,7 +23,7 @@ public class SettingsTests
 
         Preferences.Set(SettingsVM.MailServerKey, "smtp.example.com");
         sidebar.GoToSettingsCommand.Execute(null);
-        state = ((SettingsPage)main.Content()).FindByName<Label>("settings");
+        state = ((SettingsPage)main.Content()).FindByName<Label>("mailStatusLabel");
         await TestApp.Until(() => state.Text == AppResources.Get("MailConfigured"));
     }
 }

@@ -19,6 +19,6 @@ public partial class SettingsPage : ContentView
 	/// </summary>
 	async void _Loaded(object sender, EventArgs e)
 	{
-	    await _VM.CheckMailConfigurationAsync(settings);
+	    await _VM.CheckMailConfigurationAsync(mailStatusLabel);
 	}
 }
