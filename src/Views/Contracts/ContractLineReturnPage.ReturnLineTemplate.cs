@@ -6,7 +6,7 @@ namespace Melvador.Views.Contracts
 {
     public partial class ContractLineReturnPage : ContentView
     {
-        private sealed partial class ReturnLineTemplate
+        private sealed class ReturnLineTemplate
         {
             internal ContractLineReturnPage root;
 

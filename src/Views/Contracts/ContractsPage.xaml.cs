@@ -1,7 +1,4 @@
-using Melvador.Services;
-using Melvador.State;
 using Melvador.ViewModels;
-using Melvador.Views.Contracts;
 
 namespace Melvador.Views.Contracts;
 
@@ -13,12 +10,6 @@ public partial class ContractsPage : ContentView
 	{
 		InitializeComponent();
 
-        var services = Application.Current.Handler.MauiContext.Services;
-
-        var service = services.GetRequiredService<ContractService>();
-        var appState = services.GetRequiredService<AppState>();
-
-        BindingContext = this;
         // The view model resolves its own services from the MAUI container, so the page only
         // binds to it and loads it when shown.
         this.viewModel = viewModel;

@@ -14,7 +14,7 @@ namespace Melvador.Views.Statics {
         /// with amounts formatted N0, so without fractional digits.
         /// </summary>
         private void InitializeComponent() {
-            string Tr(string key) => ((IMarkupExtension<string>)new TrExtension { Key = key }).ProvideValue(new Microsoft.Maui.Controls.Xaml.Internals.XamlServiceProvider());
+            string Tr(string key) => new TrExtension { Key = key }.ProvideValue(new Microsoft.Maui.Controls.Xaml.Internals.XamlServiceProvider());
 
             this.SetAppThemeColor(VisualElement.BackgroundColorProperty, Color.FromArgb("#F5F5F5"), Color.FromArgb("#121212"));
 
@@ -33,7 +33,7 @@ namespace Melvador.Views.Statics {
                 CornerRadius = new CornerRadius(2.0),
                 HeightRequest = 30.0,
                 WidthRequest = 5.0,
-                Color = new Color(0.31764707f, 0.16862746f, 0.83137256f, 1f)
+                Color = Color.FromArgb("#512BD4")
             });
             titleLayout.Children.Add(new Label {
                 FontAttributes = FontAttributes.Bold,
@@ -53,7 +53,7 @@ namespace Melvador.Views.Statics {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 20.0,
                 HorizontalOptions = LayoutOptions.Center,
-                TextColor = new Color(0.050980393f, 0.2784314f, 0.6313726f, 1f)
+                TextColor = Color.FromArgb("#0D47A1")
             };
             totalRevenueValue.SetBinding(Label.TextProperty, new Binding("TotalRevenue", stringFormat: "{0:N0}"));
             var totalRevenueLayout = new VerticalStackLayout {
@@ -65,12 +65,12 @@ namespace Melvador.Views.Statics {
                 FontSize = 14.0,
                 HorizontalOptions = LayoutOptions.Center,
                 Text = Tr("TotalRevenue"),
-                TextColor = new Color(0.09803922f, 0.4627451f, 0.8235294f, 1f)
+                TextColor = Color.FromArgb("#1976D2")
             });
             totalRevenueLayout.Children.Add(totalRevenueValue);
             summaryLayout.Children.Add(new Border {
                 Margin = new Thickness(5.0),
-                BackgroundColor = new Color(0.8901961f, 0.9490196f, 0.99215686f, 1f),
+                BackgroundColor = Color.FromArgb("#E3F2FD"),
                 HeightRequest = 120.0,
                 Stroke = Brush.Transparent,
                 StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
@@ -82,7 +82,7 @@ namespace Melvador.Views.Statics {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 24.0,
                 HorizontalOptions = LayoutOptions.Center,
-                TextColor = new Color(0.105882354f, 0.36862746f, 0.1254902f, 1f)
+                TextColor = Color.FromArgb("#1B5E20")
             };
             monthlyRevenueValue.SetBinding(Label.TextProperty, new Binding("TotalMonth", stringFormat: "{0:N0}"));
             var monthlyRevenueLayout = new VerticalStackLayout {
@@ -94,12 +94,12 @@ namespace Melvador.Views.Statics {
                 FontSize = 14.0,
                 HorizontalOptions = LayoutOptions.Center,
                 Text = Tr("MonthlyRevenue"),
-                TextColor = new Color(0.21960784f, 0.5568628f, 0.23529412f, 1f)
+                TextColor = Color.FromArgb("#388E3C")
             });
             monthlyRevenueLayout.Children.Add(monthlyRevenueValue);
             summaryLayout.Children.Add(new Border {
                 Margin = new Thickness(5.0),
-                BackgroundColor = new Color(0.94509804f, 0.972549f, 0.9137255f, 1f),
+                BackgroundColor = Color.FromArgb("#F1F8E9"),
                 HeightRequest = 120.0,
                 Stroke = Brush.Transparent,
                 StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
@@ -111,7 +111,7 @@ namespace Melvador.Views.Statics {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 24.0,
                 HorizontalOptions = LayoutOptions.Center,
-                TextColor = new Color(0.9019608f, 0.31764707f, 0f, 1f)
+                TextColor = Color.FromArgb("#E65100")
             };
             weeklyRevenueValue.SetBinding(Label.TextProperty, new Binding("TotalWeek", stringFormat: "{0:N0}"));
             var weeklyRevenueLayout = new VerticalStackLayout {
@@ -123,12 +123,12 @@ namespace Melvador.Views.Statics {
                 FontSize = 14.0,
                 HorizontalOptions = LayoutOptions.Center,
                 Text = Tr("WeeklyRevenue"),
-                TextColor = new Color(0.9607843f, 0.4862745f, 0f, 1f)
+                TextColor = Color.FromArgb("#F57C00")
             });
             weeklyRevenueLayout.Children.Add(weeklyRevenueValue);
             summaryLayout.Children.Add(new Border {
                 Margin = new Thickness(5.0),
-                BackgroundColor = new Color(1f, 0.9529412f, 0.8784314f, 1f),
+                BackgroundColor = Color.FromArgb("#FFF3E0"),
                 HeightRequest = 120.0,
                 Stroke = Brush.Transparent,
                 StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
@@ -140,7 +140,7 @@ namespace Melvador.Views.Statics {
                 FontAttributes = FontAttributes.Bold,
                 FontSize = 20.0,
                 HorizontalOptions = LayoutOptions.Center,
-                TextColor = new Color(0.7176471f, 0.10980392f, 0.10980392f, 1f)
+                TextColor = Color.FromArgb("#B71C1C")
             };
             dueAmountValue.SetBinding(Label.TextProperty, new Binding("TotalDueAmount", stringFormat: "{0:N0}"));
             var dueAmountLayout = new VerticalStackLayout {
@@ -152,12 +152,12 @@ namespace Melvador.Views.Statics {
                 FontSize = 14.0,
                 HorizontalOptions = LayoutOptions.Center,
                 Text = Tr("TotalDueAmount"),
-                TextColor = new Color(0.827451f, 0.18431373f, 0.18431373f, 1f)
+                TextColor = Color.FromArgb("#D32F2F")
             });
             dueAmountLayout.Children.Add(dueAmountValue);
             summaryLayout.Children.Add(new Border {
                 Margin = new Thickness(5.0),
-                BackgroundColor = new Color(1f, 0.92156863f, 0.93333334f, 1f),
+                BackgroundColor = Color.FromArgb("#FFEBEE"),
                 HeightRequest = 120.0,
                 Stroke = Brush.Transparent,
                 StrokeShape = new RoundRectangle { CornerRadius = new CornerRadius(15.0) },
@@ -188,11 +188,7 @@ namespace Melvador.Views.Statics {
             });
             var topEquipmentsList = new CollectionView();
             topEquipmentsList.SetBinding(ItemsView.ItemsSourceProperty, new Binding("TopEquipments"));
-            var topEquipmentsTemplate = new DataTemplate();
-            topEquipmentsTemplate.LoadTemplate = new TopEquipmentTemplate {
-                root = this
-            }.LoadDataTemplate;
-            topEquipmentsList.ItemTemplate = topEquipmentsTemplate;
+            topEquipmentsList.ItemTemplate = new DataTemplate(new TopEquipmentTemplate { root = this }.LoadDataTemplate);
             topEquipmentsLayout.Children.Add(topEquipmentsList);
             topEquipmentsCard.Content = topEquipmentsLayout;
             chartsGrid.Children.Add(topEquipmentsCard);
@@ -257,7 +253,7 @@ namespace Melvador.Views.Statics {
 
             var recentHeader = new Grid {
                 Padding = new Thickness(10.0),
-                BackgroundColor = new Color(0.9411765f, 0.9411765f, 0.9411765f, 1f),
+                BackgroundColor = Color.FromArgb("#F0F0F0"),
                 ColumnDefinitions = new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Star))
             };
             recentHeader.Children.Add(new Label {
@@ -284,11 +280,7 @@ namespace Melvador.Views.Statics {
             recentHeader.Children.Add(amountHeader);
             recentList.Header = recentHeader;
 
-            var recentTemplate = new DataTemplate();
-            recentTemplate.LoadTemplate = new RecentContractTemplate {
-                root = this
-            }.LoadDataTemplate;
-            recentList.ItemTemplate = recentTemplate;
+            recentList.ItemTemplate = new DataTemplate(new RecentContractTemplate { root = this }.LoadDataTemplate);
             recentCard.Content = recentList;
             mainLayout.Children.Add(recentCard);
 

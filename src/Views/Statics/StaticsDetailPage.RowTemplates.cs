@@ -28,7 +28,7 @@ namespace Melvador.Views.Statics
                 var countLabel = new Label
                 {
                     FontAttributes = FontAttributes.Bold,
-                    TextColor = new Color(0.31764707f, 0.16862746f, 0.83137256f, 1f),
+                    TextColor = Color.FromArgb("#512BD4"),
                     VerticalOptions = LayoutOptions.Center
                 };
                 countLabel.SetBinding(Label.TextProperty, new Binding("RentCount"));

@@ -2,7 +2,7 @@ namespace Melvador.Views.Statics
 {
     public partial class StaticsPage : ContentView
     {
-        private sealed partial class ActivityTemplate
+        private sealed class ActivityTemplate
         {
             internal StaticsPage root;
 

@@ -172,5 +172,5 @@ public partial class StaticsPage : ContentView
     }
 
     private static string Tr(string key) =>
-        ((IMarkupExtension<string>)new TrExtension { Key = key }).ProvideValue(null!);
+        new TrExtension { Key = key }.ProvideValue(null!);
 }

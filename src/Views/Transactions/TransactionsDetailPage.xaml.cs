@@ -11,6 +11,6 @@ public partial class TransactionsDetailPage : ContentView
     {
         InitializeComponent();
 
-        BindingContext = (TransactionsDetailVM)vm;
+        BindingContext = vm;
     }
 }

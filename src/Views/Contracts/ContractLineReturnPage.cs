@@ -279,6 +279,6 @@ public partial class ContractLineReturnPage : ContentView
 
     private static string Tr(string key)
     {
-        return ((IMarkupExtension<string>)new TrExtension { Key = key }).ProvideValue(null!);
+        return new TrExtension { Key = key }.ProvideValue(null!);
     }
 }
