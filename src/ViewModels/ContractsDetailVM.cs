@@ -367,17 +367,17 @@ public partial class ContractsDetailVM : ObservableObject
             return;
 
         // Проверка на дублирование
-        var exist = Lines.FirstOrDefault(l =>
+        var existingLine = Lines.FirstOrDefault(l =>
             l.Equipment_ID != null &&
             l.Equipment_ID == equipment.ID);
 
         // Picking equipment already in the contract adds 1 to that line's quantity instead of
         // adding a second line. The line keeps its original pricing unit and price, e.g. price
         // 100, quantity 2→3, duration 1 gives a total of 300.
-        if(exist != null)
+        if(existingLine != null)
         {
-            exist.Quantity += 1;
-            exist.Total = exist.UnitPrice * exist.Quantity * exist.Duration;
+            existingLine.Quantity += 1;
+            existingLine.Total = existingLine.UnitPrice * existingLine.Quantity * existingLine.Duration;
             RecalculateTotal();
             return;
         }

@@ -45,9 +45,9 @@ public partial class InvoicesVM : ObservableObject
         InvoicesList.Clear();
 
         // The backing field is passed as it is, so it is null until the user first types.
-        var exp = await _invoiceService.SearchAsync(searchText);
+        var invoices = await _invoiceService.SearchAsync(searchText);
         _allInvoicesList.Clear();
-        _allInvoicesList.AddRange(exp);
+        _allInvoicesList.AddRange(invoices);
 
         ApplyFilter();
     }
@@ -141,9 +141,9 @@ public partial class InvoicesVM : ObservableObject
     {
         InvoicesList.Clear();
 
-        foreach (var exp in _allInvoicesList)
+        foreach (var invoice in _allInvoicesList)
         {
-            InvoicesList.Add(exp);
+            InvoicesList.Add(invoice);
         }
 
         InvoicesCount = InvoicesList.Count;
@@ -166,13 +166,13 @@ public partial class InvoicesVM : ObservableObject
     }
 
     [RelayCommand]
-    private async Task PreviewInvoice(InvoiceList list)
+    private async Task PreviewInvoice(InvoiceList invoice)
     {
-        if (list is null)
+        if (invoice is null)
             return;
 
         var generator = new Reports.InvoiceReportService();
-        string html = await generator.GenerateHtml(list);
+        string html = await generator.GenerateHtml(invoice);
         // "Invoice" makes the preview's back command open a new invoice list.
         var page = new PreviewPage(new PreviewVM(html)
         {
