@@ -71,7 +71,7 @@ public class LayoutTests
 
         Assert.False(layout.IsSidebarVisible);
         toggle.Execute(null);
-        await TestApp.Until(() => layout.IsSidebarVisible && layout.LayoutColumns[0].Width.Value == 280);
+        await TestApp.Until(() => layout.IsSidebarVisible && layout.LayoutColumns[0].Width.Value == 280 && !layout.ToggleSidebarCommand.IsRunning);
         toggle.Execute(null);
         await TestApp.Until(() => !layout.IsSidebarVisible && layout.LayoutColumns[0].Width.Value == 0);
     }
