@@ -12,15 +12,15 @@ public class AuthService
 
     public async Task<bool> LoginAsync(string userName, string password)
     {
-        var _Services = Application.Current.Handler.MauiContext.Services;
-        _userService = _Services.GetRequiredService<UserService>();
+        var services = Application.Current.Handler.MauiContext.Services;
+        _userService = services.GetRequiredService<UserService>();
 
         var user = await _userService.GetByUserNameAndPasswordAsync(userName, password);
 
         if (user == null)
             return false;
 
-        _appState = _Services.GetRequiredService<AppState>();
+        _appState = services.GetRequiredService<AppState>();
         await _appState.InitializeAsync(user);
 
         return true;
